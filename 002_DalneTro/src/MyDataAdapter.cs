@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Data.OleDb;
+using System.Data.Odbc;
+
+namespace DalneTro
+{
+    /// <summary>
+    /// Wraps a select for whichever provider DBConnect has set, checking SQL Server first, then
+    /// ODBC, then OLE DB.
+    /// </summary>
+    public class MyDataAdapter
+    {
+        private DBConnect DBConn;
+        private string SQL;
+        private System.Data.DataSet DS;
+        private MyDataTable MyRS;
+        private System.Data.SqlClient.SqlDataAdapter SqlDA;
+        private System.Data.OleDb.OleDbDataAdapter OleDA;
+        private System.Data.Odbc.OdbcDataAdapter OdbcDA;
+        public MyDataAdapter(DBConnect inDBConn, string szSql)
+        {
+            DBConn = inDBConn;
+            SQL = szSql;
+            // The provider is chosen here, and AddParam and Open must see the same non-null
+            // connection field.
+            if (DBConn.SqlDbConn != null)
+            {
+                try
+                {
+                    SqlDA = new SqlDataAdapter("", DBConn.GetSqlConnection());
+                    SqlDA.SelectCommand.CommandText = szSql;
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+            else if (DBConn.OdbcDbConn != null)
+            {
+                try
+                {
+                    OdbcDA = new OdbcDataAdapter(szSql, DBConn.GetOdbcConnection());
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+            else
+            {
+                try
+                {
+                    OleDA = new OleDbDataAdapter(szSql, DBConn.GetOleConnection());
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Call this once per placeholder, in the order they appear in the text. ODBC binds to "?"
+        /// by position.
+        /// </summary>
+        public void AddParam(string ParameterName, object value)
+        {
+            if (SqlDA != null)
+            {
+                SqlDA.SelectCommand.Parameters.AddWithValue(ParameterName, value);
+                return;
+            }
+            if (OdbcDA != null)
+            {
+                // The SQL text is edited in place: "@name" followed by a comma, a close
+                // parenthesis, a space or the end of text becomes "?". A name that is the prefix
+                // of another name would also rewrite that longer name.
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ",", "?,");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ")", "?)");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + " ", "? ");
+                // Handles a parameter that ends the statement, since none of the replacements
+                // above caught it.
+                if (OdbcDA.SelectCommand.CommandText.Substring(OdbcDA.SelectCommand.CommandText.Length - ParameterName.Length) == ParameterName)
+                {
+                    OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Remove(OdbcDA.SelectCommand.CommandText.Length - ParameterName.Length) + "?";
+                }
+                // null becomes DBNull, because the provider treats a null value as a parameter
+                // with no value set.
+                if (value == null)
+                    OdbcDA.SelectCommand.Parameters.AddWithValue("?", System.DBNull.Value);
+                else
+                    OdbcDA.SelectCommand.Parameters.AddWithValue("?", value);
+                return;
+            }
+            if (value == null)
+                OleDA.SelectCommand.Parameters.AddWithValue(ParameterName, System.DBNull.Value);
+            else
+                OleDA.SelectCommand.Parameters.AddWithValue(ParameterName, value);
+        }
+
+
+        /// <summary>
+        /// The returned table has no edit table name, so its Update call needs MyEditTableName set
+        /// first.
+        /// </summary>
+        public MyDataTable Open()
+        {
+            MyRS = new MyDataTable("");
+            MyRS.DBC = DBConn;
+            MyRS.SelectCommandText = SQL;
+            // Fill stores the result under this name, and the same name reads it back from the
+            // DataSet.
+            string szTableName = "theTable";
+            DS = new DataSet();
+            if (DBConn.SqlDbConn != null)
+            {
+                try
+                {
+                    SqlDA.Fill(DS, szTableName);
+                    MyRS.Data = DS.Tables[szTableName];
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+            else if (DBConn.OdbcDbConn != null)
+            {
+                try
+                {
+                    OdbcDA.Fill(DS, szTableName);
+                    MyRS.Data = DS.Tables[szTableName];
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+            else
+            {
+                try
+                {
+                    OleDA.Fill(DS, szTableName);
+                    MyRS.Data = DS.Tables[szTableName];
+                }
+                catch (System.Exception ex)
+                {
+                    Exception err = new Exception(ex.ToString());
+                    throw (err);
+                }
+            }
+            return MyRS;
+        }
+    }
+}
