@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Data.Odbc;
+using ApiPub;
 
 namespace DalneTro
 {
@@ -212,6 +213,10 @@ namespace DalneTro
         public MyDataControl(DBConnect DBConn)
         {
             DBC = DBConn;
+        }
+        public static MyDataTable GetRecordSet(DBConnect DBC, string szOleDb)
+        {
+            return GetRecordSet(DBC, szOleDb, "");
         }
         /// <summary>
         /// When EditTable is empty, the result is stored as "theTable", while MyEditTableName stays

@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Runtime.Serialization.Json;
 using Microsoft.Win32;
+using ApiPub;
 
 namespace DalneTro
 {

@@ -7,7 +7,7 @@ using Microsoft.Win32;
 
 using System.Diagnostics;
 using System.ServiceProcess;
-using Wellevo.data;
+using ApiPub;
  
 namespace DalneTro
 {
@@ -18,7 +18,11 @@ namespace DalneTro
         InterBase = 3,
         FoxPro = 4,
         MySQL = 5,
-        Sybase = 6
+        Sybase = 6,
+        MSSqlServer = SQLServer,
+        MSAccess = Access,
+        ODBCAccess = Access,
+        MySql = MySQL
     }
 
 

@@ -12,6 +12,7 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Diagnostics;
 using System.Management;
+using ApiPub;
 
 namespace DalneTro
 {

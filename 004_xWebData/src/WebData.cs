@@ -4,6 +4,7 @@ using System.Net;
 using System.Data.SqlClient;
 using System.Data;
 using DalneTro;
+using ApiPub;
 using xWebData;
 using System.Collections.Generic;
 using System.Text;

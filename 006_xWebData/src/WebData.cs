@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using DalneTro;
+using ApiPub;
 using MyUpdateCommand = DalneTro.MyDataControl.MyUpdateCommand;
 
 namespace xWebData

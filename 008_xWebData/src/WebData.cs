@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Data;
 using DalneTro;
+using ApiPub;
 
 namespace xWebData
 {

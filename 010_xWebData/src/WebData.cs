@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using DalneTro;
+using ApiPub;
 
 
 namespace xWebData

@@ -1,0 +1,24 @@
+#!/bin/bash
+# Prepares this machine for the programs: installs the Debian packages they use (Mono with the
+# facades the test runner loads, mono-service, Xvfb, unixODBC with the SQLite3 driver) and registers the ODBC data source "MidaRen" on bin/MidaRen.db,
+# the local database that ini [WEBDATA] ODBC=MidaRen names.
+set -e
+here=$(cd "$(dirname "$0")/.." && pwd)
+
+pkgs="mono-devel mono-4.0-service xvfb xauth unixodbc libsqliteodbc sqlite3"
+missing=""
+for p in $pkgs; do
+  dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q "install ok installed" || missing="$missing $p"
+done
+if [ -n "$missing" ]; then
+  apt-get update
+  DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $missing
+fi
+
+odbcinst -i -s -l -r <<DSN
+[MidaRen]
+Description=MidaRen local database
+Driver=SQLite3
+Database=$here/bin/MidaRen.db
+Timeout=10000
+DSN
