@@ -22,3 +22,7 @@ Driver=SQLite3
 Database=$here/bin/MidaRen.db
 Timeout=10000
 DSN
+
+# The Cyrerix plug-in calls http://service.cyrerix.com/ by name: on this machine that name is the
+# stand-in server (stubs/PartsServer, port 80).
+grep -q " service.cyrerix.com" /etc/hosts || echo "127.0.0.1 service.cyrerix.com" >> /etc/hosts

@@ -510,7 +510,7 @@ namespace MidaRen
             hData.hpsign = iniFileConfig.Read("WEBDATA", "hpsign", "");
             if (hData.hpsign != "")
             {
-                hData.hpsign = EncryptAndDecrypt.DecryptDES(hData.hpsign, "20180208");
+                hData.hpsign = EncryptAndDecrypt.DecryptDES(hData.hpsign, "<PW_KEY>");
             }
             string msg = "";
             int iConnect = hData.ConnectDataBase(ref msg);

@@ -349,7 +349,7 @@ namespace MidaRen
             {
                 ini.Write("WEBDATA", "PASS", ApiPub.EncryptAndDecrypt.EncryptDES(txtPass.Text, LoginDesKey));
             }
-            ini.Write("WEBDATA", "SERVICEPASS", ApiPub.EncryptAndDecrypt.EncryptDES(txtPass.Text, LoginDesKey));
+            ini.Write("WEBDATA", "SERVICEPASS", ApiPub.EncryptAndDecrypt.EncryptDES(txtPass.Text, "<PW_KEY>"));
 
             fmMain.DoData.hpsign = Get_hpsign(fmMain.DoData.WebUrl, fmMain.DoData.Token);
             if (fmMain.DoData.hpsign == "")
@@ -358,7 +358,7 @@ namespace MidaRen
             }
             else
             {
-                ini.Write("WEBDATA", "hpsign", ApiPub.EncryptAndDecrypt.EncryptDES(fmMain.DoData.hpsign, LoginDesKey));
+                ini.Write("WEBDATA", "hpsign", ApiPub.EncryptAndDecrypt.EncryptDES(fmMain.DoData.hpsign, "<PW_KEY>"));
             }
             fmMain.bLogin = true;
             this.DialogResult = DialogResult.OK;

@@ -101,6 +101,9 @@ namespace DalneTro
                 }
                 if (OdbcDbCmd != null)
                 {
+                    // A name given without its marker stands for ":name" in the text.
+                    if (ParameterName[0] != '@' && ParameterName[0] != ':')
+                        ParameterName = ":" + ParameterName;
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ",", "?,");
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ")", "?)");
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + " ", "? ");

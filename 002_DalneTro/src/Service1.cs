@@ -125,7 +125,7 @@ namespace DalneTro
 
             if (DoData.hpsign != "")
             {
-                DoData.hpsign = EncryptAndDecrypt.DecryptDES(DoData.hpsign, "DES_KEY_");
+                DoData.hpsign = EncryptAndDecrypt.DecryptDES(DoData.hpsign, "<PW_KEY>");
             }
              
             

@@ -365,7 +365,7 @@ namespace DalneTro
 
                 string version;
                 String computer;
-                version = Comm.GetFileVersion(Comm.GetThisPath());
+                version = Comm.GetFileVersion(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 computer = GetCPUID();
 
                 string ErrorMessage = "";

@@ -277,8 +277,8 @@ namespace xWebData
 
                     szSql =
                         "update a_ware_supplier set edited=1,quote_price=" +
-                        Comm.StrToDouble(dtprice.Rows[i]["Oprp"].ToString()) + " where local_id='" + key + "' and quote_price<>" +
-                        Comm.StrToDouble(dtprice.Rows[i]["Oprp"].ToString());
+                        Comm.StrToDouble(dtprice.Rows[i]["Oprp"].ToString()) + " where local_id='" + key + "' and (quote_price is null or quote_price<>" +
+                        Comm.StrToDouble(dtprice.Rows[i]["Oprp"].ToString()) + ")";
                     upd.SetCommandText(szSql);
                     upd.Update();
                 }

@@ -1,0 +1,112 @@
+using System;
+using System.Data.Odbc;
+using System.IO;
+using System.Linq;
+using ApiPub;
+using DalneTro;
+using Xunit;
+
+namespace MidaRen.Tests
+{
+    /// <summary>
+    /// The service's cycle with a web plug-in (UPLOADWARE=3), as Service1's timer joins it:
+    /// TheDoData → ConnectDataBase → GoLogin → UploadData → the plug-in → ware/modify/upload.
+    /// </summary>
+    [Collection("PartsServer")]
+    public class ServiceUploadTests
+    {
+        private readonly PartsServer platform;
+
+        public ServiceUploadTests(PartsServer platform)
+        {
+            this.platform = platform;
+            platform.Reset();
+        }
+
+        private static string Ini(string password, string dll, string section)
+        {
+            return "[WEBDATA]\nODBC=" + Install.Dsn + "\nWEBURL=http://127.0.0.1/\nUSER=13800000000\nSERVICEPASS="
+                + EncryptAndDecrypt.EncryptDES(password, "<PW_KEY>") + "\nUPLOADWARE=3\nUPLOADDLL=" + dll + "\nUploadPrice=Y\nSoftVersion=1\n" + section;
+        }
+
+        /// <summary>One service cycle; the upload count it logs.</summary>
+        private static int Cycle(TheDoData doData)
+        {
+            string msg = "";
+            Assert.Equal(3, doData.ConnectDataBase(ref msg));
+            Assert.Equal(1, doData.GoLogin(ref msg));
+            new iniFie { ls_iniFileFullPath = Install.File("MidaRen.ini") }.Write("WEBDATA", "UploadTime", "");
+            return doData.UploadData(1);
+        }
+
+        private void UploadsAllThenTheChangedWareAlone(string ini, Action changeOneStock, string changed)
+        {
+            Install.Reset(ini);
+            TheDoData doData = new TheDoData();
+
+            Assert.Equal(2, Cycle(doData));
+            Assert.Equal(2, platform.Uploaded().Length);
+            Assert.Contains("共上传库存记录2条", Install.Log());
+
+            changeOneStock();
+            Assert.Equal(1, Cycle(doData));
+            Assert.StartsWith("13800000000\t" + changed + "\t", platform.Uploaded().Last());
+            Assert.Equal(3, platform.Uploaded().Length);
+        }
+
+        private void EditData(string file, string from, string to)
+        {
+            string f = Path.Combine(platform.Data, file);
+            File.WriteAllText(f, File.ReadAllText(f).Replace(from, to));
+        }
+
+        [Fact]
+        public void CyrerixWebModeUploadsOnlyWhatChangedSinceChangetime()
+        {
+            UploadsAllThenTheChangedWareAlone(
+                Ini("123456", "xCyrerix.dll", "[Cyrerix]\nwebname=demo\nappkey=key-1\napppwd=pwd-1\n"),
+                () =>
+                {
+                    System.Threading.Thread.Sleep(1100);
+                    EditData("cyrerix.json", "\"wareamount\": 30, \"price\": 22, \"changetime\": \"2026-01-05 10:00:00\"",
+                        "\"wareamount\": 25, \"price\": 22, \"changetime\": \"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\"");
+                },
+                "CY002机油滤清器\t25");
+        }
+
+        [Fact]
+        public void QuadeRioPagesTheCompanysCatalogue()
+        {
+            UploadsAllThenTheChangedWareAlone(
+                Ini("123456", "xQuadeRio.dll", "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n"),
+                () => EditData("quaderio.json", "\"Quantity\": 8,", "\"Quantity\": 6,"),
+                "QR-1001\t6");
+        }
+
+        [Fact]
+        public void ThreeMainSumsTheDepotStockAndTakesTheLatestPrice()
+        {
+            UploadsAllThenTheChangedWareAlone(
+                Ini("123456", "xThreeMain.dll", "[ThreeMain]\nServerName=127.0.0.1\nServerPort=80\nCheckInfo=tm-check-1\nDBName=ERP01\nCompany=1\n"),
+                () =>
+                {
+                    using (OdbcConnection db = new OdbcConnection("Driver=SQLite3;Database=" + Path.Combine(platform.Data, "threemain.db")))
+                    {
+                        db.Open();
+                        new OdbcCommand("update P_STOCK set VQty=17 where PARTINNO='TM002'", db).ExecuteNonQuery();
+                    }
+                },
+                "TM002\t17");
+            Assert.Contains("13800000000\tTM001\t7\t280", platform.Uploaded());
+        }
+
+        [Fact]
+        public void AWrongPasswordIsRefusedWithThePlatformsMessage()
+        {
+            Install.Reset(Ini("654321", "xQuadeRio.dll", ""));
+            string msg = "";
+            Assert.Equal(-1, new TheDoData().GoLogin(ref msg));
+            Assert.Equal("密码错误", msg);
+        }
+    }
+}
