@@ -1,11 +1,12 @@
 #!/bin/bash
 # Prepares this machine for the programs: installs the Debian packages they use (Mono with the
-# facades the test runner loads, mono-service, Xvfb, unixODBC with the SQLite3 driver) and registers the ODBC data source "MidaRen" on bin/MidaRen.db,
-# the local database that ini [WEBDATA] ODBC=MidaRen names.
+# facades the test runner loads, mono-service, Xvfb, unixODBC with the SQLite3 driver, MariaDB),
+# registers the ODBC data source "MidaRen" on bin/MidaRen.db (the local database that ini
+# [WEBDATA] ODBC=MidaRen names) and starts MariaDB, the dealer database on this machine.
 set -e
 here=$(cd "$(dirname "$0")/.." && pwd)
 
-pkgs="mono-devel mono-4.0-service xvfb xauth unixodbc libsqliteodbc sqlite3"
+pkgs="mono-devel mono-4.0-service xvfb xauth unixodbc libsqliteodbc sqlite3 mariadb-server odbc-mariadb"
 missing=""
 for p in $pkgs; do
   dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q "install ok installed" || missing="$missing $p"
@@ -26,3 +27,13 @@ DSN
 # The Cyrerix plug-in calls http://service.cyrerix.com/ by name: on this machine that name is the
 # stand-in server (stubs/PartsServer, port 80).
 grep -q " service.cyrerix.com" /etc/hosts || echo "127.0.0.1 service.cyrerix.com" >> /etc/hosts
+
+# Dealer databases: MariaDB, reached through the driver name the code uses for MySQL, with an
+# account "dealer" (password "dealer") for the dealer software's databases.
+odbcinst -i -d -r <<DRV
+[MySQL ODBC 8.0 Unicode Driver]
+Description=MariaDB Connector/ODBC, under the MySQL driver name
+Driver=libmaodbc.so
+DRV
+service mariadb status >/dev/null 2>&1 || service mariadb start
+mysql -e "create user if not exists 'dealer'@'%' identified by 'dealer'; grant all on *.* to 'dealer'@'%'"

@@ -33,9 +33,14 @@ namespace MidaRen.Tests
         {
             if (Directory.Exists(Data)) Directory.Delete(Data, true);
             Directory.CreateDirectory(Data);
-            foreach (string f in Directory.GetFiles(Install.File(Path.Combine("..", "stubs", "PartsServer", "data"))))
+            string shipped = Path.GetFullPath(Install.File(Path.Combine("..", "stubs", "PartsServer", "data")));
+            foreach (string f in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
                 if (!f.EndsWith(".db") && !f.EndsWith(".log") && !f.EndsWith("wares.json"))
-                    File.Copy(f, Path.Combine(Data, Path.GetFileName(f)));
+                {
+                    string to = Path.Combine(Data, f.Substring(shipped.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(f, to);
+                }
         }
 
         /// <summary>One line a ware the platform received: account, local_id, stock, price.</summary>

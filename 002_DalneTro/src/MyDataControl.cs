@@ -158,14 +158,10 @@ namespace DalneTro
                 }
                 else
                 {
-                    // Server itself gets the colon, e.g. "db1" and "C:\d\x.fdb" give
-                    // "db1:C:\d\x.fdb". Each further Open call appends another colon.
-                    if (Server != "")
-                    {
-                        Server += ":";
-                    }
+                    // Server and Database are joined by a colon, e.g. "db1" and "C:\d\x.fdb" give
+                    // "db1:C:\d\x.fdb".
                     DBConnection = "Driver={Firebird/InterBase(r) driver};Client=fbclient.dll;DBNAME="
-                        + Server + Database + ";UID=" + User + ";PWD=" + Password;
+                        + (Server != "" ? Server + ":" : "") + Database + ";UID=" + User + ";PWD=" + Password;
                 }
                 OdbcDbConn = new OdbcConnection(DBConnection);
                 try

@@ -183,7 +183,7 @@ namespace DalneTro
             {
                 ini.Write("WEBDATA", "UPLOADWARE_ERR", "Y");
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true,
-                    "OpenDataBase " + DBCSoft.DBDriver.ToString() + "," + DBCSoft.Server + "," + DBCSoft.Database + "," + DBCSoft.User + "\r\n" + ee.Message);
+                    "OpenDataBase " + (DBCSoft == null ? "[DATABASE]" : DBCSoft.DBDriver.ToString() + "," + DBCSoft.Server + "," + DBCSoft.Database + "," + DBCSoft.User) + "\r\n" + ee.Message);
                 return -4;
             }
         }

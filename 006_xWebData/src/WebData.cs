@@ -509,21 +509,19 @@ namespace xWebData
                     return 0;
 
                 step = "4";
-                // These values go through a DataRow, yet quotes are still doubled, so O'Neil is
-                // stored as O''Neil.
                 htDR["supplier_code"] = SoftMDTWare.Data.Columns.IndexOf("supplier_code") >= 0 ?
-                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "supplier_code").Replace("'", "''") : "";
-                htDR["ware_name"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_name").Replace("'", "''");
-                htDR["car_desc"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "car_desc").Replace("'", "''");
+                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "supplier_code") : "";
+                htDR["ware_name"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_name");
+                htDR["car_desc"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "car_desc");
                 htDR["brand"] = SoftMDTWare.Data.Columns.IndexOf("brand") >= 0 ?
-                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "brand").Replace("'", "''") : "";
+                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "brand") : "";
                 htDR["quality"] = SoftMDTWare.Data.Columns.IndexOf("quality") >= 0 ?
-                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "quality").Replace("'", "''") : "";
+                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "quality") : "";
                 htDR["modtime"] = strModTime;
                 htDR["quote_price"] = SoftMDTWare.Data.Columns.IndexOf("quote_price") >= 0 ?
                     Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "quote_price")) : 0;
-                htDR["ware_unit"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_unit").Replace("'", "''");
-                htDR["ware_code"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_code").Replace("'", "''");
+                htDR["ware_unit"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_unit");
+                htDR["ware_code"] = MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_code");
                 htDR["virtual_stock"] = Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "virtual_stock"));
                 if (SoftMDTWare.Data.Columns.Contains("local_price1"))
                     htDR["local_price1"] = Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "local_price1"));
@@ -532,7 +530,7 @@ namespace xWebData
                 if (SoftMDTWare.Data.Columns.Contains("local_price3"))
                     htDR["local_price3"] = Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "local_price3"));
                 htDR["common_code"] = SoftMDTWare.Data.Columns.IndexOf("common_code") >= 0 ?
-                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "common_code").Replace("'", "''") : "";
+                    MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "common_code") : "";
                 // A new row is added only after all fields are set. An existing row is already in
                 // the table and is updated in place.
                 if (HPMDTWare.Data.Rows.Count == 0)

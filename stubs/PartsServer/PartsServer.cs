@@ -68,7 +68,7 @@ namespace PartsServer
             else if (path.EndsWith("/member/info/getHpsign")) Hpsign(c);
             else if (path.EndsWith("/ware/modify/upload")) Upload(c, body);
             else if (path.EndsWith("/index/client/versionlist")) VersionList(c);
-            else if (path.StartsWith("/files/")) SendFile(c, Path.Combine(Data, "files", Path.GetFileName(path)));
+            else if (path.StartsWith("/files/")) SendFile(c, FileBytes(Path.GetFileName(path)));
             else if (path.EndsWith("/FitService/GetStockChange")) Cyrerix(c, HttpUtility.ParseQueryString(body));
             else if (path.EndsWith("/ERPService.svc/DoService")) QuadeRio(c, body);
             else if (path.EndsWith("/updatedataSrv/Service.asmx")) ThreeMain(c, body);
@@ -167,7 +167,7 @@ namespace PartsServer
         {
             string type = c.Request.QueryString["type"], name = c.Request.QueryString["name"] ?? "";
             var list = Read("versionlist.json")
-                .Where(v => Str(v, "type") == type && Str(v, "name").Contains(name) && File.Exists(Path.Combine(Data, "files", Str(v, "filename"))))
+                .Where(v => Str(v, "type") == type && Str(v, "name").Contains(name) && FileBytes(Str(v, "filename")) != null)
                 .Select(v => new
                 {
                     id = Str(v, "id"), name = Str(v, "name"), version = Str(v, "version"), filename = Str(v, "filename"),
@@ -177,14 +177,33 @@ namespace PartsServer
             Reply(c, new { error = 0, msg = "", data = list });
         }
 
-        static void SendFile(HttpListenerContext c, string file)
+        /// <summary>
+        /// A file of files/; a package "x.gzip" may also stand there as the folder "x", which is
+        /// packed the way GZip.Decompress reads it: each file as a line "path,length" and its bytes.
+        /// </summary>
+        static byte[] FileBytes(string name)
         {
-            if (!File.Exists(file))
+            string file = Path.Combine(Data, "files", name), folder = Path.ChangeExtension(file, null);
+            if (File.Exists(file)) return File.ReadAllBytes(file);
+            if (!name.EndsWith(".gzip") || !Directory.Exists(folder)) return null;
+            MemoryStream packed = new MemoryStream();
+            using (GZipStream z = new GZipStream(packed, CompressionMode.Compress))
+                foreach (string f in Directory.GetFiles(folder))
+                {
+                    byte[] b = File.ReadAllBytes(f), head = Encoding.UTF8.GetBytes(Path.GetFileName(f) + "," + b.Length + "\n");
+                    z.Write(head, 0, head.Length);
+                    z.Write(b, 0, b.Length);
+                }
+            return packed.ToArray();
+        }
+
+        static void SendFile(HttpListenerContext c, byte[] all)
+        {
+            if (all == null)
             {
                 Reply(c, 404, "text/plain", "not found");
                 return;
             }
-            byte[] all = File.ReadAllBytes(file);
             long from = 0, to = all.Length - 1;
             Match m = Regex.Match(c.Request.Headers["Range"] ?? "", @"bytes=(\d+)-(\d*)");
             if (m.Success)
