@@ -1,12 +1,13 @@
 #!/bin/bash
 # Prepares this machine for the programs: installs the Debian packages they use (Mono with the
-# facades the test runner loads, mono-service, Xvfb, unixODBC with the SQLite3 driver, MariaDB),
+# facades the test runner loads, mono-service, Xvfb and a Chinese font, unixODBC with the SQLite3
+# driver, MariaDB),
 # registers the ODBC data source "MidaRen" on bin/MidaRen.db (the local database that ini
 # [WEBDATA] ODBC=MidaRen names) and starts MariaDB, the dealer database on this machine.
 set -e
 here=$(cd "$(dirname "$0")/.." && pwd)
 
-pkgs="mono-devel mono-4.0-service xvfb xauth unixodbc libsqliteodbc sqlite3 mariadb-server odbc-mariadb"
+pkgs="mono-devel mono-4.0-service xvfb xauth unixodbc libsqliteodbc sqlite3 mariadb-server odbc-mariadb gcc fonts-wqy-microhei"
 missing=""
 for p in $pkgs; do
   dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q "install ok installed" || missing="$missing $p"
@@ -37,3 +38,7 @@ Driver=libmaodbc.so
 DRV
 service mariadb status >/dev/null 2>&1 || service mariadb start
 mysql -e "create user if not exists 'dealer'@'%' identified by 'dealer'; grant all on *.* to 'dealer'@'%'"
+
+# user32 (FindWindow ...) is Windows' own library: a native stand-in for the client's login.
+mkdir -p "$here/bin"
+gcc -shared -fPIC -o "$here/bin/libuser32.so" "$here/stubs/user32/user32.c"

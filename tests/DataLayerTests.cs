@@ -1,7 +1,7 @@
 using DalneTro;
 using Xunit;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     public class DataLayerTests
     {

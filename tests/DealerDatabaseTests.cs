@@ -6,7 +6,7 @@ using ApiPub;
 using DalneTro;
 using Xunit;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     /// <summary>
     /// The service's cycle with the dealer's own database (UPLOADWARE=2, yDataService.dll): a

@@ -2,7 +2,7 @@ using System.IO;
 using System.Reflection;
 using ApiPub;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     /// <summary>
     /// The install folder (bin/, where the programs and these tests are built) as a test leaves it:

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     /// <summary>
     /// The stand-in platform and dealer services (stubs/PartsServer), started as README starts it,

@@ -5,7 +5,7 @@ using ApiPub;
 using DalneTro;
 using Xunit;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     public class ServiceTests
     {

@@ -6,7 +6,7 @@ using ApiPub;
 using DalneTro;
 using Xunit;
 
-namespace MidaRen.Tests
+namespace Tests
 {
     /// <summary>
     /// The service's cycle with a web plug-in (UPLOADWARE=3), as Service1's timer joins it:

@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Reflection;
 using ApiPub;
+using DalneTro;
 using System.Web;
 using System.Threading;
 
@@ -217,8 +218,8 @@ namespace MidaRen
                     return 0;
                 }
 
-                ApiPub.DataRec.softversion_down sd = new ApiPub.DataRec.softversion_down();
-                sd = JSONHelper.Deserialize<ApiPub.DataRec.softversion_down>(jsonString);
+                DataRec.softversion_down sd = new DataRec.softversion_down();
+                sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
                 if (iDebug > 0)
                 {
                     Comm.WriteFile(Application.StartupPath + "\\exception.log", true,
@@ -310,8 +311,8 @@ namespace MidaRen
                 return 0;
             }
 
-            ApiPub.DataRec.softversion_down sd = new ApiPub.DataRec.softversion_down();
-            sd = JSONHelper.Deserialize<ApiPub.DataRec.softversion_down>(jsonString);
+            DataRec.softversion_down sd = new DataRec.softversion_down();
+            sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
             if (sd.error == 0)
             {
                 for (int i = 0; i < sd.data.Count; i++)
@@ -479,8 +480,8 @@ namespace MidaRen
                 return -1;
             }
 
-            ApiPub.DataRec.message_down sd = new ApiPub.DataRec.message_down();
-            sd = JSONHelper.Deserialize<ApiPub.DataRec.message_down>(jsonString);
+            DataRec.message_down sd = new DataRec.message_down();
+            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             newest_time = "";
             
             if (sd.code == 0)
@@ -504,6 +505,7 @@ namespace MidaRen
 		private void thread_UploadData()
         {
             DalneTro.TheDoData hData = new DalneTro.TheDoData();
+            hData.companyname = companyname;
             iniFie iniFileConfig = new iniFie();
             string sAppIniFile = Application.StartupPath + "\\MidaRen.ini";
             iniFileConfig.ls_iniFileFullPath = sAppIniFile;
@@ -517,6 +519,8 @@ namespace MidaRen
             if (iConnect < 0)
             {
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "thread_GetMessage.ConnectDataBase<0" + iConnect.ToString() + msg);
+                SetObjectEnabled(fmMain.btnUpload, true);
+                fmMain.timerMessage.Tag = "0";
                 return;
             }
             hData.UploadData(20);
@@ -533,6 +537,8 @@ namespace MidaRen
             string UploadWare = iniFileConfig.Read("WEBDATA", "UPLOADWARE", "");
             if (UploadWare != "1")
             {
+                SetObjectEnabled(fmMain.btnUpload, true);
+                fmMain.timerMessage.Tag = "0";
                 return;
             }
 
@@ -716,8 +722,8 @@ namespace MidaRen
                 return -11;
             }
 
-            ApiPub.DataRec.message_down sd = new ApiPub.DataRec.message_down();
-            sd = JSONHelper.Deserialize<ApiPub.DataRec.message_down>(jsonString);
+            DataRec.message_down sd = new DataRec.message_down();
+            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             if (sd.code == 0)
             {
                 MyDataControl.MyUpdateCommand UpdateCmd = new MyDataControl.MyUpdateCommand(DBCThread);
@@ -758,8 +764,8 @@ namespace MidaRen
                 return -21;
             }
 
-            ApiPub.DataRec.message_down sd = new ApiPub.DataRec.message_down();
-            sd = JSONHelper.Deserialize<ApiPub.DataRec.message_down>(jsonString);
+            DataRec.message_down sd = new DataRec.message_down();
+            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             if (sd.code != 0)
             {
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "code=" + sd.code.ToString() + " message=" + sd.message);
@@ -784,11 +790,11 @@ namespace MidaRen
             string strSql = "select * from a_ware_supplier where edited=1 or virtual_stock<>upload_virtual_stock ";
             MyDataTable t = MyDataControl.GetRecordSet(DBCThread, strSql,"");
             
-            ApiPub.DataRec.a_ware_supplier_up postData = new ApiPub.DataRec.a_ware_supplier_up();
+            DataRec.a_ware_supplier_up postData = new DataRec.a_ware_supplier_up();
             postData.token = Token;
             postData.member_id = company_id;
 
-            List<ApiPub.DataRec.base_a_ware_supplier> newWareData = new List<ApiPub.DataRec.base_a_ware_supplier>();
+            List<DataRec.base_a_ware_supplier> newWareData = new List<DataRec.base_a_ware_supplier>();
             int UploadAllCount = 0;
             int UploadCount = 0;
             string LocalIDS = "";
@@ -823,7 +829,7 @@ namespace MidaRen
                     newWareData.Clear();
                     LocalIDS = "";
                 }
-                ApiPub.DataRec.base_a_ware_supplier waredata = new ApiPub.DataRec.base_a_ware_supplier();
+                DataRec.base_a_ware_supplier waredata = new DataRec.base_a_ware_supplier();
                 waredata.local_id = MyDataControl.GetFieldValue(t, ii, "local_id");
                 waredata.supplier_code = MyDataControl.GetFieldValue(t, ii, "supplier_code");
                 waredata.ware_name = MyDataControl.GetFieldValue(t, ii, "ware_name");

@@ -8,7 +8,7 @@ using CefSharp.WinForms;
 using System.Management;
 
 using ApiPub;
-using ApiPub.DataRec;
+using static DalneTro.DataRec;
 
 namespace MidaRen
 {

@@ -8,6 +8,7 @@ using System.IO;
 using Microsoft.VisualBasic.FileIO;
 using System.Xml;
 using ApiPub;
+using DalneTro;
 
 namespace MidaRen
 {
@@ -266,7 +267,7 @@ namespace MidaRen
                 {
                     //覆盖上传，执行库存清零操作
                     bCover = true;
-                    ApiPub.MyDataControl.MyUpdateCommand com = new ApiPub.MyDataControl.MyUpdateCommand(doData.DBCThread);
+                    MyDataControl.MyUpdateCommand com = new MyDataControl.MyUpdateCommand(doData.DBCThread);
                     // Cover mode zeroes stock and marks every existing row edited before the
                     // import, so parts missing from the new file keep stock 0 and still get
                     // republished.
@@ -324,7 +325,7 @@ namespace MidaRen
 
                     // Single quotes are doubled for the SQL literal, so O'Neil becomes O''Neil.
                     strsql = "select * from a_ware_supplier where local_id='" + localid.Replace("'" ,"''")+ "'";
-                    MDTTemp = ApiPub.MyDataControl.GetRecordSet(doData.DBCThread, strsql, "a_ware_supplier");
+                    MDTTemp = MyDataControl.GetRecordSet(doData.DBCThread, strsql, "a_ware_supplier");
 
                     DataRow dr;
                     if (MDTTemp.Data.Rows.Count == 0)

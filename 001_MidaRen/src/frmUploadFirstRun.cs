@@ -13,7 +13,8 @@ using System.Reflection;
 using System.Web;
 
 using ApiPub;
-using ApiPub.DataRec;
+using DalneTro;
+using static DalneTro.DataRec;
 
 namespace MidaRen
 {

@@ -125,6 +125,7 @@ namespace DalneTro
         {
             public object count { get; set; }
             public object newest_time { get; set; }
+            public object msgType { get; set; }
         }
         public class message_down
         {
@@ -197,6 +198,8 @@ namespace DalneTro
         public class a_ware_supplier_up
         {
             public string hpsign { get; set; }
+            public string token { get; set; }
+            public int member_id { get; set; }
             public List<DataRec.base_a_ware_supplier> data;
         }
         /// <summary>

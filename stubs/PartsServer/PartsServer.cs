@@ -66,6 +66,7 @@ namespace PartsServer
             Console.WriteLine(c.Request.HttpMethod + " " + c.Request.Url);
             if (path.EndsWith("/proxy/api/member")) Login(c, body);
             else if (path.EndsWith("/member/info/getHpsign")) Hpsign(c);
+            else if (path.EndsWith("/member/message/getMsgCount")) MessageCount(c);
             else if (path.EndsWith("/ware/modify/upload")) Upload(c, body);
             else if (path.EndsWith("/index/client/versionlist")) VersionList(c);
             else if (path.StartsWith("/files/")) SendFile(c, FileBytes(Path.GetFileName(path)));
@@ -132,6 +133,15 @@ namespace PartsServer
                 Reply(c, new { code = 1002, message = "token无效" });
             else
                 Reply(c, new { code = 0, message = "", data = new { hpsign = acc["hpsign"] } });
+        }
+
+        static void MessageCount(HttpListenerContext c)
+        {
+            Dictionary<string, object> acc = AccountOf(c.Request.QueryString["token"], null);
+            if (acc == null || Str(acc, "id") != c.Request.QueryString["member_id"])
+                Reply(c, new { code = 1002, message = "token无效" });
+            else
+                Reply(c, new { code = 0, message = "", data = new { count = acc["messages"], newest_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), msgType = 1 } });
         }
 
         static void Upload(HttpListenerContext c, string body)
