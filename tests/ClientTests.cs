@@ -40,6 +40,30 @@ namespace Tests
             ClientProcess.Run("Upload");
             Assert.Equal(new[] { "QR-1001", "QR-1002" }, platform.Uploaded().Select(l => l.Split('\t')[1]).OrderBy(x => x));
         }
+
+        [Fact]
+        public void ACsvIsMappedWrittenAndUploadedAndCoverTakesTheRestOffShelf()
+        {
+            ClientProcess.Run("ExcelUpload");
+            Assert.Equal(new[]
+            {
+                "A100A100博世\t5\t88", "A200A200曼牌\t3\t0", "A300A300NGK\t7\t20",
+                "A200A200曼牌\t9\t0",
+                "*\tallShelf\t", "A100A100博世\t5\t88", "A200A200曼牌\t9\t0", "A300A300NGK\t0\t20"
+            }, platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)));
+        }
+
+        [Fact]
+        public void ChoosingTheDealerSoftwareSetsUpItsDatabaseForTheService()
+        {
+            DealerDatabaseTests.Sql("drop database if exists dealer_test", "create database dealer_test character set utf8mb4");
+            ClientProcess.Run("DatabaseSetup");
+            using (System.Data.Odbc.OdbcConnection db = new System.Data.Odbc.OdbcConnection(DealerDatabaseTests.Dealer + "Database=dealer_test;"))
+            {
+                db.Open();
+                Assert.Equal(2L, Convert.ToInt64(new System.Data.Odbc.OdbcCommand("select count(*) from wellevo_sql where fieldname like 'WARE_SELECT%'", db).ExecuteScalar()));
+            }
+        }
     }
 
     /// <summary>
@@ -103,12 +127,12 @@ namespace Tests
         }
 
         /// <summary>The client as it starts: the main window loads and logs in by itself (自动登录).</summary>
-        private static frmMain StartLoggedIn()
+        private static frmMain StartLoggedIn(string publishing = "UPLOADWARE=3\nUPLOADDLL=xQuadeRio.dll\n"
+            + "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n")
         {
             string loginKey = (string)typeof(frmLogin).GetField("LoginDesKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Install.Reset("[WEBDATA]\nODBC=" + Install.Dsn + "\nWEBURL=http://127.0.0.1/\nUSER=13800000000\nPASS="
-                + EncryptAndDecrypt.EncryptDES("123456", loginKey) + "\nREMBER=Y\nAUTO=Y\nUPLOADWARE=3\nUPLOADDLL=xQuadeRio.dll\n"
-                + "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n");
+                + EncryptAndDecrypt.EncryptDES("123456", loginKey) + "\nREMBER=Y\nAUTO=Y\n" + publishing);
             frmMain main = new frmMain();
             main.Show();
             Assert.True(main.bLogin);
@@ -127,6 +151,83 @@ namespace Tests
             main.btnUpload.PerformClick();
             Assert.False(main.btnUpload.Enabled);
             WaitFor(() => main.btnUpload.Enabled);
+        }
+
+        private static iniFie Ini()
+        {
+            return new iniFie { ls_iniFileFullPath = Install.File("MidaRen.ini") };
+        }
+
+        private static int UploadCsv(frmMain main, string csv)
+        {
+            string file = Install.File("parts.csv"), msg = "";
+            System.IO.File.WriteAllText(file, "编码,名称,品牌,库存,价格\n" + csv);
+            return frmUploadExcelFirst.UploadWareFromExcel(main.DoData, frmUploadExcelFirst.GetExcelData(file, ref msg), null);
+        }
+
+        private static void ExcelUpload()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=1\nUploadPrice=Y\n[ExcelData]\nEncoding=UTF8\nUploadModel=Append\n"
+                + "OE码/厂家码=[编码]\n产品名称=[名称]\n品牌=[品牌]\n库存数=[库存]\n价格=[价格]\n");
+            Assert.Equal(3, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,3,\nA300,火花塞,NGK,7,20\n"));
+            Assert.Equal(1, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,9,\nA300,火花塞,NGK,7,20\n"));
+
+            Ini().Write("ExcelData", "UploadModel", "Cover");
+            Assert.Equal(3, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,9,\n"));
+
+            Ini().Write("ExcelData", "产品名称", "[]");
+            Assert.Equal(-2, UploadCsv(main, "A100,刹车片,博世,6,88\n"));
+        }
+
+        private static Control Find(Form form, string name)
+        {
+            return form.Controls.Find(name, true)[0];
+        }
+
+        private static void DatabaseSetup()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=1\n");
+            Ini().Write("WEBDATA", "UPLOADWARE", "");
+            // The user's part in the dialogs: the dealer database's connection, and OK to messages.
+            var messages = new System.Collections.Generic.List<string>();
+            System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
+            user.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    if (f.GetType().Name == "FormConnectDB")
+                    {
+                        Find(f, "txtServer").Text = "127.0.0.1";
+                        Find(f, "txtDB").Text = "dealer_test";
+                        Find(f, "txtUser").Text = "dealer";
+                        Find(f, "txtPassword").Text = "dealer";
+                        ((Button)Find(f, "btnConnectDB")).PerformClick();
+                    }
+                    else if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        messages.Add(f.Text);
+                        f.Close();
+                    }
+            };
+            user.Start();
+
+            frmUploadFirstRun setup = new frmUploadFirstRun(main.DoData);
+            setup.Show();
+            ((RadioButton)Find(setup, "rdoExcel")).PerformClick();
+            ((RadioButton)Find(setup, "rdoSoft")).PerformClick();
+            ((Button)Find(setup, "btnOk")).PerformClick();
+            Assert.Equal(new[] { "选择" }, messages);
+            Assert.Equal("", Ini().Read("WEBDATA", "UPLOADWARE", ""));
+
+            Find(setup, "txtSoft").Text = "汽配通";
+            ((Button)Find(setup, "btnFind")).PerformClick();
+            ((ComboBox)Find(setup, "cbSoftWare")).SelectedIndex = 0;
+            ((Button)Find(setup, "btnOk")).PerformClick();
+            Assert.Equal(new[] { "选择" }, messages);
+            Assert.Equal("2", Ini().Read("WEBDATA", "UPLOADWARE", ""));
+            Assert.Equal("goods:1:2", Ini().Read("WEBDATA", "SoftVersion", ""));
+            Assert.Equal("MYSQL|127.0.0.1|dealer_test|dealer|dealer", string.Join("|", Ini().Read("DATABASE", "Driver", ""),
+                Ini().Read("DATABASE", "Server", ""), Ini().Read("DATABASE", "Database", ""), Ini().Read("DATABASE", "User", ""),
+                EncryptAndDecrypt.DecryptDES(Ini().Read("DATABASE", "Password", ""), "KEY_HERE")));
         }
     }
 }

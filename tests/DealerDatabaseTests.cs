@@ -15,7 +15,7 @@ namespace Tests
     [Collection("PartsServer")]
     public class DealerDatabaseTests
     {
-        private const string Dealer = "Driver={MySQL ODBC 8.0 Unicode Driver};Server=127.0.0.1;User=dealer;Password=dealer;Option=3;";
+        internal const string Dealer = "Driver={MySQL ODBC 8.0 Unicode Driver};Server=127.0.0.1;User=dealer;Password=dealer;Option=3;";
         private readonly PartsServer platform;
 
         public DealerDatabaseTests(PartsServer platform)
@@ -30,7 +30,7 @@ namespace Tests
                 "insert into goods values('G1','刹车片','套','博世','德国','卡罗拉',5,88.5),('G2','O''Neil 油封','个','NOK','日本','雅阁',3,12),('G3','雨刮','对','米其林','中国','',0,30)");
         }
 
-        private static void Sql(params string[] statements)
+        internal static void Sql(params string[] statements)
         {
             using (OdbcConnection db = new OdbcConnection(Dealer + (statements[0].StartsWith("drop database") ? "" : "Database=dealer_test;")))
             {
@@ -44,7 +44,7 @@ namespace Tests
         {
             return "[WEBDATA]\nODBC=" + Install.Dsn + "\nWEBURL=http://127.0.0.1/\nUSER=13800000000\nSERVICEPASS="
                 + EncryptAndDecrypt.EncryptDES("123456", "<PW_KEY>") + "\nUPLOADWARE=2\nUploadPrice=Y\n[DATABASE]\nDriver=MYSQL\nServer=127.0.0.1\nDatabase=dealer_test\nUser=dealer\nPassword="
-                + EncryptAndDecrypt.EncryptDES(password, "<DB_KEY>") + "\n";
+                + EncryptAndDecrypt.EncryptDES(password, "KEY_HERE") + "\n";
         }
 
         [Fact]
@@ -73,7 +73,7 @@ namespace Tests
             Install.Reset(Ini("wrong"));
             string msg = "";
             Assert.Equal(-4, new TheDoData().ConnectDataBase(ref msg));
-            Assert.Contains("OpenDataBase MySQL,127.0.0.1,dealer_test,dealer", Install.Log());
+            Assert.Contains(",127.0.0.1,dealer_test,dealer\r\n", Install.Log());
 
             Install.Reset(Ini("dealer").Substring(0, Ini("dealer").IndexOf("[DATABASE]")));
             Assert.Equal(-4, new TheDoData().ConnectDataBase(ref msg));

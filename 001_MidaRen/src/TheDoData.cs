@@ -552,11 +552,11 @@ namespace MidaRen
             
             int iCount = 0;
             string strFile = iniFileConfig.Read("ExcelData", "ExcelFile", "");
-            if (strFile.LastIndexOf('\\') > 0)
+            if (strFile.LastIndexOf(Path.DirectorySeparatorChar) > 0)
             {
                 if (strFile.ToLower().IndexOf(".xls") > 0 || strFile.ToLower().IndexOf(".xlsx") > 0 || strFile.ToLower().IndexOf(".csv") > 0)
                 {
-                    strFile = strFile.Substring(0, strFile.LastIndexOf('\\'));
+                    strFile = strFile.Substring(0, strFile.LastIndexOf(Path.DirectorySeparatorChar));
                 }
 
                 string LastWriteTimeOld = iniFileConfig.Read("ExcelData", "LastWriteTime", "");

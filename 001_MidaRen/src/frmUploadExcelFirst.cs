@@ -42,7 +42,7 @@ namespace MidaRen
             string iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
             ci.ls_iniFileFullPath = iniFileFullPath;
 
-            if (ci.Read("WEBDATA", "UploadPrice", "") == "N")
+            if (ci.Read("WEBDATA", "UploadPrice", "") == "Y")
             {
                 chkPrice.Checked = true;
             }
@@ -50,6 +50,11 @@ namespace MidaRen
             if (ci.Read("ExcelData", "HDR", "") == "N")
             {
                 chkNoHDR.Checked = true;
+            }
+
+            if (ci.Read("ExcelData", "UploadModel", "") == "Append")
+            {
+                rdoAppend.Checked = true;
             }
 
             txtExcelFile.Text = ci.Read("ExcelData", "ExcelFile","");
@@ -61,7 +66,7 @@ namespace MidaRen
                 // The default folder sits beside the startup folder: "C:\App\Bin" gives
                 // "C:\App\汇配数据上传".
                 if (path != "")
-                    path = path.Substring(0, path.LastIndexOf("\\")) + "\\汇配数据上传";
+                    path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar)) + Path.DirectorySeparatorChar + "汇配数据上传";
                 if (!System.IO.Directory.Exists(path))
                 {
                     System.IO.Directory.CreateDirectory(path);
@@ -692,7 +697,7 @@ namespace MidaRen
             string strxlsdir = Application.StartupPath;
 
             if (strxlsdir != "")
-                strxlsdir = strxlsdir.Substring(0, strxlsdir.LastIndexOf("\\")) + "\\汇配数据上传";
+                strxlsdir = strxlsdir.Substring(0, strxlsdir.LastIndexOf(Path.DirectorySeparatorChar)) + Path.DirectorySeparatorChar + "汇配数据上传";
 
             // A case-insensitive substring test: any path containing the upload folder passes,
             // including its subfolders.
@@ -756,7 +761,7 @@ namespace MidaRen
             // path, fails the folder check and falls back to the startup folder.
             if (path != "" && path.ToLower().IndexOf(".xls") > 0)
             {
-                path = path.Substring(0, path.LastIndexOf("\\"));
+                path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
             }
             if (!System.IO.Directory.Exists(path))
             {

@@ -264,6 +264,24 @@ namespace DalneTro
                     throw new System.Exception(DBConnection + "\r\n" + e.ToString());
                 }
             }
+            else if (DBDriver == DBDrivers.POSTGRE || DBDriver == DBDrivers.dBase)
+            {
+                if (DBDriver == DBDrivers.POSTGRE)
+                    DBConnection = "Driver={PostgreSQL Unicode};Server=" + Server + ";Database=" + Database
+                        + ";Uid=" + User + ";Pwd=" + Password + ";";
+                else
+                    DBConnection = "Driver={Microsoft dBase Driver (*.dbf)};DriverID=277;Dbq=" + Database + ";";
+                try
+                {
+                    OdbcDbConn = new OdbcConnection(DBConnection);
+                    OdbcDbConn.Open();
+                    Opened = true;
+                }
+                catch (Exception e)
+                {
+                    throw new System.Exception(e.ToString());
+                }
+            }
             // Created even when opening failed, so its presence does not mean the connection is
             // usable.
             MyUpdateCom = new MyDataControl.MyUpdateCommand(this);

@@ -19,10 +19,16 @@ namespace DalneTro
         FoxPro = 4,
         MySQL = 5,
         Sybase = 6,
+        POSTGRE = 7,
+        dBase = 8,
         MSSqlServer = SQLServer,
+        SQL = SQLServer,
         MSAccess = Access,
         ODBCAccess = Access,
-        MySql = MySQL
+        MySql = MySQL,
+        MYSQL = MySQL,
+        VFP9 = FoxPro,
+        Firebird_Interbase = InterBase
     }
 
 

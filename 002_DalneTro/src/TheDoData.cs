@@ -105,7 +105,7 @@ namespace DalneTro
                 var sServer = ini.Read("DATABASE", "Server", "");
                 var sUser = ini.Read("DATABASE", "User", "");
                 var sPassword = ini.Read("DATABASE", "Password", "");
-                sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "<DB_KEY>");
+                sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "KEY_HERE");
 
                 DBCSoft.Server = sServer;
                 DBCSoft.Database = sDRIVER;
@@ -294,7 +294,7 @@ namespace DalneTro
                         var sDatabase = ini.Read("DATABASE", "Database", "");
                         var sUser = ini.Read("DATABASE", "User", "");
                         var sPassword = ini.Read("DATABASE", "Password", "");
-                        sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "<DB_KEY>");
+                        sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "KEY_HERE");
 
                         string ss = ini.Read("DATABASE", "DATABASESOURCE", "");
                         ssssvalue += "," + iTemp.ToString() + "," + sDRIVER + "," + sServer + ",," + sDatabase + "," + sUser + "," + sPassword + "," + ss;
@@ -335,7 +335,7 @@ namespace DalneTro
                                 String CyrerixDatabase = ini.Read("Cyrerix", "Database", "");
                                 String CyrerixUser = ini.Read("Cyrerix", "User", "");
                                 String CyrerixPassword = ini.Read("Cyrerix", "Password", "");
-                                CyrerixPassword = EncryptAndDecrypt.DecryptDES(CyrerixPassword, "<DB_KEY>");
+                                CyrerixPassword = EncryptAndDecrypt.DecryptDES(CyrerixPassword, "KEY_HERE");
                                 String Doyordepid = ini.Read("Cyrerix", "depid", "");
                                 String Doyorcheckdep = ini.Read("Cyrerix", "checkdep", "");
                                 string CyrerixVersion = ini.Read("Cyrerix", "version", "");
@@ -351,7 +351,7 @@ namespace DalneTro
                             String HynetUser = ini.Read("hynet", "User", "");
                             String HynetPassword = ini.Read("hynet", "Password", "");
                             String HynetPath = ini.Read("hynet", "Path", "");
-                            HynetPassword = EncryptAndDecrypt.DecryptDES(HynetPassword, "<DB_KEY>");
+                            HynetPassword = EncryptAndDecrypt.DecryptDES(HynetPassword, "KEY_HERE");
                             ssssvalue += "," + iTemp.ToString() + ",SQLServer," + HynetServer + ",," + HynetDatabase + "," + HynetUser + "," + HynetPassword + "," + HynetPath;
                         }
                     }
@@ -722,7 +722,7 @@ namespace DalneTro
             }
             return 1;
         }
-        private int RunInitDB(DBConnect SoftDBC, DBConnect DBCWellevoData, int iDebug)
+        public int RunInitDB(DBConnect SoftDBC, DBConnect DBCWellevoData, int iDebug)
         {
             XmlDocument XmlDataDocument = null;
             XmlNode xmldataNode = null;

@@ -1,4 +1,5 @@
 using ApiPub;
+using DalneTro;
 using MidaRen;
 using System;
 using System.ComponentModel;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ApiPub;
+using DalneTro;
 
 namespace xWebData
 {
@@ -29,7 +30,7 @@ namespace xWebData
 
     private void FormFindPrice_Load(object sender, EventArgs e)
     {
-      this.MDTSPYDMXD = ApiPub.MyDataControl.GetRecordSet(WebData.SoftDBC, this.SQL, "");
+      this.MDTSPYDMXD = MyDataControl.GetRecordSet(WebData.SoftDBC, this.SQL, "");
       this.dataGridView1.DataSource = (object) this.MDTSPYDMXD.Data;
     }
 

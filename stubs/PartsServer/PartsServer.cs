@@ -68,6 +68,7 @@ namespace PartsServer
             else if (path.EndsWith("/member/info/getHpsign")) Hpsign(c);
             else if (path.EndsWith("/member/message/getMsgCount")) MessageCount(c);
             else if (path.EndsWith("/ware/modify/upload")) Upload(c, body);
+            else if (path.EndsWith("/ware/modify/allShelf")) AllShelf(c);
             else if (path.EndsWith("/index/client/versionlist")) VersionList(c);
             else if (path.StartsWith("/files/")) SendFile(c, FileBytes(Path.GetFileName(path)));
             else if (path.EndsWith("/FitService/GetStockChange")) Cyrerix(c, HttpUtility.ParseQueryString(body));
@@ -147,7 +148,36 @@ namespace PartsServer
         static void Upload(HttpListenerContext c, string body)
         {
             Dictionary<string, object> req = Json.Deserialize<Dictionary<string, object>>(body);
-            Dictionary<string, object> acc = AccountOf(Str(req, "token"), Str(req, "hpsign"));
+            var wares = ((System.Collections.ArrayList)req["data"]).Cast<Dictionary<string, object>>().ToList();
+            Wares(c, AccountOf(Str(req, "token"), Str(req, "hpsign")), (mine, log) =>
+            {
+                foreach (var w in wares)
+                {
+                    mine[Str(w, "local_id")] = w;
+                    log.Append(Str(w, "local_id") + "\t" + Str(w, "virtual_stock") + "\t" + Str(w, "quote_price") + "\n");
+                }
+                return wares.Count;
+            });
+        }
+
+        /// <summary>Takes all wares of the account off the shelf.</summary>
+        static void AllShelf(HttpListenerContext c)
+        {
+            Wares(c, AccountOf(null, c.Request.QueryString["hpsign"]), (mine, log) =>
+            {
+                foreach (Dictionary<string, object> w in mine.Values)
+                    w["shelf"] = 0;
+                log.Append("*\tallShelf\t\n");
+                return mine.Count;
+            });
+        }
+
+        /// <summary>
+        /// Changes the wares an account holds (wares.json) and logs one line a change in upload.log,
+        /// each led by the account.
+        /// </summary>
+        static void Wares(HttpListenerContext c, Dictionary<string, object> acc, Func<Dictionary<string, object>, StringBuilder, int> change)
+        {
             if (acc == null)
             {
                 Reply(c, new { code = 1003, message = "hpsign无效，请重新登录" });
@@ -161,15 +191,10 @@ namespace PartsServer
                     : new Dictionary<string, Dictionary<string, object>>();
                 if (!all.ContainsKey(user)) all[user] = new Dictionary<string, object>();
                 StringBuilder log = new StringBuilder();
-                var wares = ((System.Collections.ArrayList)req["data"]).Cast<Dictionary<string, object>>().ToList();
-                foreach (var w in wares)
-                {
-                    all[user][Str(w, "local_id")] = w;
-                    log.Append(user + "\t" + Str(w, "local_id") + "\t" + Str(w, "virtual_stock") + "\t" + Str(w, "quote_price") + "\n");
-                }
+                int count = change(all[user], log);
                 File.WriteAllText(f, Json.Serialize(all));
-                File.AppendAllText(Path.Combine(Data, "upload.log"), log.ToString());
-                Reply(c, new { code = 0, message = "", data = new { count = wares.Count, newest_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+                File.AppendAllText(Path.Combine(Data, "upload.log"), string.Concat(log.ToString().Split('\n').Where(l => l != "").Select(l => user + "\t" + l + "\n")));
+                Reply(c, new { code = 0, message = "", data = new { count = count, newest_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
             }
         }
 
@@ -195,6 +220,9 @@ namespace PartsServer
         {
             string file = Path.Combine(Data, "files", name), folder = Path.ChangeExtension(file, null);
             if (File.Exists(file)) return File.ReadAllBytes(file);
+            // The client plug-ins are served as the build made them, from beside this program.
+            string plugin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+            if (name.EndsWith(".dll") && File.Exists(plugin)) return File.ReadAllBytes(plugin);
             if (!name.EndsWith(".gzip") || !Directory.Exists(folder)) return null;
             MemoryStream packed = new MemoryStream();
             using (GZipStream z = new GZipStream(packed, CompressionMode.Compress))
