@@ -25,9 +25,11 @@ Database=$here/bin/MidaRen.db
 Timeout=10000
 DSN
 
-# The Cyrerix plug-in calls http://service.cyrerix.com/ by name: on this machine that name is the
-# stand-in server (stubs/PartsServer, port 80).
-grep -q " service.cyrerix.com" /etc/hosts || echo "127.0.0.1 service.cyrerix.com" >> /etc/hosts
+# The Cyrerix plug-ins call http://service.cyrerix.com/ and http://service.supplier.example/ by name:
+# on this machine those names are the stand-in server (stubs/PartsServer, port 80).
+for host in service.cyrerix.com service.supplier.example; do
+  grep -q " $host\$" /etc/hosts || echo "127.0.0.1 $host" >> /etc/hosts
+done
 
 # Dealer databases: MariaDB, reached through the driver name the code uses for MySQL, with an
 # account "dealer" (password "dealer") for the dealer software's databases.

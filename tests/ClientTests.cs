@@ -41,6 +41,19 @@ namespace Tests
             Assert.Equal(new[] { "QR-1001", "QR-1002" }, platform.Uploaded().Select(l => l.Split('\t')[1]).OrderBy(x => x));
         }
 
+        /// <summary>The main window's 立即同步 with a web plug-in, once, and again after one change.</summary>
+        [Theory]
+        [InlineData("xCyrerix.dll", "CY002机油滤清器\t30", "CY002机油滤清器\t25")]
+        [InlineData("xQuadeRio.dll", "QR-1001\t8", "QR-1001\t6")]
+        [InlineData("xThreeMain.dll", "TM002\t20", "TM002\t17")]
+        public void SyncNowFillsTheLocalDatabaseFromThePlugInAndUploads(string dll, string first, string changed)
+        {
+            ClientProcess.Run("WebSync", dll, platform.Data);
+            string[] sent = platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)).ToArray();
+            Assert.True(Array.FindIndex(sent, l => l.StartsWith(first + "\t")) >= 0, string.Join("|", sent));
+            Assert.True(Array.FindIndex(sent, l => l.StartsWith(first + "\t")) < Array.FindIndex(sent, l => l.StartsWith(changed + "\t")), string.Join("|", sent));
+        }
+
         [Fact]
         public void ACsvIsMappedWrittenAndUploadedAndCoverTakesTheRestOffShelf()
         {
@@ -72,9 +85,10 @@ namespace Tests
     /// </summary>
     public static class ClientProcess
     {
-        public static void Run(string scenario)
+        public static void Run(string scenario, params string[] args)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Install.File("MidaRen.Tests.exe") + "\" " + scenario)
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Install.File("MidaRen.Tests.exe") + "\" " + scenario
+                + string.Concat(args.Select(a => " \"" + a + "\"")))
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };
@@ -91,7 +105,7 @@ namespace Tests
         {
             try
             {
-                typeof(ClientProcess).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                typeof(ClientProcess).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args.Skip(1).ToArray());
                 return 0;
             }
             catch (TargetInvocationException e)
@@ -228,6 +242,25 @@ namespace Tests
             Assert.Equal("MYSQL|127.0.0.1|dealer_test|dealer|dealer", string.Join("|", Ini().Read("DATABASE", "Driver", ""),
                 Ini().Read("DATABASE", "Server", ""), Ini().Read("DATABASE", "Database", ""), Ini().Read("DATABASE", "User", ""),
                 EncryptAndDecrypt.DecryptDES(Ini().Read("DATABASE", "Password", ""), "KEY_HERE")));
+        }
+
+        private static void WebSync(string dll, string data)
+        {
+            string section = dll == "xCyrerix.dll" ? "[Cyrerix]\nwebname=demo\nappkey=key-1\napppwd=pwd-1\n"
+                : dll == "xQuadeRio.dll" ? "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n"
+                : "[ThreeMain]\nServerName=127.0.0.1\nServerPort=80\nCheckInfo=tm-check-1\nDBName=ERP01\nCompany=1\n";
+            frmMain main = StartLoggedIn("UPLOADWARE=3\nUploadPrice=Y\nUPLOADDLL=" + dll + "\n" + section);
+            Button sync = (Button)main.Controls["btnWebSync"];
+            Assert.True(sync.Visible);
+            sync.PerformClick();
+
+            if (dll == "xCyrerix.dll")
+                PartsServer.EditData(data, "cyrerix.json", "\"wareamount\": 30,", "\"wareamount\": 25,");
+            else if (dll == "xQuadeRio.dll")
+                PartsServer.EditData(data, "quaderio.json", "\"Quantity\": 8,", "\"Quantity\": 6,");
+            else
+                PartsServer.ThreeMainSql(data, "update P_STOCK set VQty=17 where PARTINNO='TM002'");
+            sync.PerformClick();
         }
     }
 }

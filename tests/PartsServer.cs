@@ -50,6 +50,23 @@ namespace Tests
             return File.Exists(log) ? File.ReadAllLines(log) : new string[0];
         }
 
+        /// <summary>A change in the dealer data a stand-in serves from a data file.</summary>
+        public static void EditData(string data, string file, string from, string to)
+        {
+            string f = Path.Combine(data, file);
+            File.WriteAllText(f, File.ReadAllText(f).Replace(from, to));
+        }
+
+        /// <summary>A change in the ThreeMain dealer's stock tables.</summary>
+        public static void ThreeMainSql(string data, string sql)
+        {
+            using (System.Data.Odbc.OdbcConnection db = new System.Data.Odbc.OdbcConnection("Driver=SQLite3;Database=" + Path.Combine(data, "threemain.db")))
+            {
+                db.Open();
+                new System.Data.Odbc.OdbcCommand(sql, db).ExecuteNonQuery();
+            }
+        }
+
         public void Dispose()
         {
             server.Kill();

@@ -54,12 +54,6 @@ namespace Tests
             Assert.Equal(3, platform.Uploaded().Length);
         }
 
-        private void EditData(string file, string from, string to)
-        {
-            string f = Path.Combine(platform.Data, file);
-            File.WriteAllText(f, File.ReadAllText(f).Replace(from, to));
-        }
-
         [Fact]
         public void CyrerixWebModeUploadsOnlyWhatChangedSinceChangetime()
         {
@@ -68,7 +62,7 @@ namespace Tests
                 () =>
                 {
                     System.Threading.Thread.Sleep(1100);
-                    EditData("cyrerix.json", "\"wareamount\": 30, \"price\": 22, \"changetime\": \"2026-01-05 10:00:00\"",
+                    PartsServer.EditData(platform.Data, "cyrerix.json", "\"wareamount\": 30, \"price\": 22, \"changetime\": \"2026-01-05 10:00:00\"",
                         "\"wareamount\": 25, \"price\": 22, \"changetime\": \"" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\"");
                 },
                 "CY002机油滤清器\t25");
@@ -79,7 +73,7 @@ namespace Tests
         {
             UploadsAllThenTheChangedWareAlone(
                 Ini("123456", "xQuadeRio.dll", "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n"),
-                () => EditData("quaderio.json", "\"Quantity\": 8,", "\"Quantity\": 6,"),
+                () => PartsServer.EditData(platform.Data, "quaderio.json", "\"Quantity\": 8,", "\"Quantity\": 6,"),
                 "QR-1001\t6");
         }
 
@@ -88,14 +82,7 @@ namespace Tests
         {
             UploadsAllThenTheChangedWareAlone(
                 Ini("123456", "xThreeMain.dll", "[ThreeMain]\nServerName=127.0.0.1\nServerPort=80\nCheckInfo=tm-check-1\nDBName=ERP01\nCompany=1\n"),
-                () =>
-                {
-                    using (OdbcConnection db = new OdbcConnection("Driver=SQLite3;Database=" + Path.Combine(platform.Data, "threemain.db")))
-                    {
-                        db.Open();
-                        new OdbcCommand("update P_STOCK set VQty=17 where PARTINNO='TM002'", db).ExecuteNonQuery();
-                    }
-                },
+                () => PartsServer.ThreeMainSql(platform.Data, "update P_STOCK set VQty=17 where PARTINNO='TM002'"),
                 "TM002\t17");
             Assert.Contains("13800000000\tTM001\t7\t280", platform.Uploaded());
         }

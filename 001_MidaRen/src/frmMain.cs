@@ -16,6 +16,8 @@ namespace MidaRen
         public Button btnUpload;
         public Timer timerMessage;
         private Button btnSetup;
+        private Button btnWebSet;
+        private Button btnWebSync;
         private Label lblMessage;
         private ProgressBar PBar;
         private System.ComponentModel.IContainer components;
@@ -55,6 +57,10 @@ namespace MidaRen
             if (ini.Read("WEBDATA", "UPLOADWARE", "") == "")
             {
                 btnSetup_Click(null, null);
+            }
+            else
+            {
+                ShowWebButtons();
             }
             timerMessage.Tag = "0";
             timerMessage.Enabled = true;
@@ -110,6 +116,63 @@ namespace MidaRen
         private void btnSetup_Click(object sender, EventArgs e)
         {
             new frmUploadFirstRun(DoData).ShowDialog();
+            ShowWebButtons();
+        }
+
+        /// <summary>
+        /// 网络插件(UPLOADWARE=3)才有接口设置和立即同步
+        /// </summary>
+        private void ShowWebButtons()
+        {
+            iniFie ini = new iniFie();
+            ini.ls_iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
+            btnWebSet.Visible = btnWebSync.Visible = ini.Read("WEBDATA", "UPLOADWARE", "") == "3";
+        }
+
+        /// <summary>
+        /// 调用插件的方法，参数同配件发布设置里给插件的
+        /// </summary>
+        private object RunWebDll(string strMethod)
+        {
+            iniFie ini = new iniFie();
+            ini.ls_iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
+            object objinst = null;
+            System.Reflection.MethodInfo info = DoData.GetDllMethod(ini.Read("WEBDATA", "UPLOADDLL", ""), strMethod, ref objinst);
+            if (info == null)
+            {
+                MessageBox.Show("调用接口失败！" + strMethod, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return null;
+            }
+            DllBase dllB = new DllBase();
+            dllB.company_id = DoData.company_id;
+            dllB.company_name = DoData.companyname;
+            dllB.MainHandle = this.Handle;
+            dllB.WebUrl = DoData.WebUrl;
+            dllB.Token = DoData.Token;
+            dllB.SoftWareDll = ini.Read("WEBDATA", "UPLOADDLL", "");
+            dllB.softtype = DoData.softtype;
+            dllB.DBC = DoData.DBCThread;
+            dllB.p_sTemp1 = ini.Read("WEBDATA", "SoftVersion", "");
+            dllB.p_sTemp2 = dllB.SoftWareDll;
+            dllB.hpsign = DoData.hpsign;
+            return info.Invoke(objinst, new object[] { dllB, PBar });
+        }
+
+        private void btnWebSet_Click(object sender, EventArgs e)
+        {
+            RunWebDll("GetWebConnectOption");
+        }
+
+        private void btnWebSync_Click(object sender, EventArgs e)
+        {
+            object iSync = RunWebDll("GetWebData");
+            if (iSync == null || Comm.StrToInt(iSync.ToString()) < 0)
+            {
+                lblMessage.Text = "同步失败！" + iSync;
+                return;
+            }
+            int iCount = TheDoData.UploadWareFromData(PBar, DoData.WebUrl, null, DoData.DBCThread, DoData.Token, DoData.company_id, false);
+            lblMessage.Text = iCount < 0 ? "上传失败！" + iCount : "共上传库存记录" + iCount + "条";
         }
 
         protected override void Dispose(bool disposing)
@@ -127,6 +190,8 @@ namespace MidaRen
             this.lblMessage = new System.Windows.Forms.Label();
             this.btnUpload = new System.Windows.Forms.Button();
             this.btnSetup = new System.Windows.Forms.Button();
+            this.btnWebSet = new System.Windows.Forms.Button();
+            this.btnWebSync = new System.Windows.Forms.Button();
             this.PBar = new System.Windows.Forms.ProgressBar();
             this.timerMessage = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
@@ -137,7 +202,7 @@ namespace MidaRen
             this.lblMessage.ForeColor = System.Drawing.Color.Red;
             this.lblMessage.Location = new System.Drawing.Point(20, 20);
             this.lblMessage.Name = "lblMessage";
-            this.lblMessage.Size = new System.Drawing.Size(360, 24);
+            this.lblMessage.Size = new System.Drawing.Size(485, 24);
             //
             // btnUpload
             //
@@ -155,11 +220,29 @@ namespace MidaRen
             this.btnSetup.Text = "配件发布设置";
             this.btnSetup.Click += new System.EventHandler(this.btnSetup_Click);
             //
+            // btnWebSet
+            //
+            this.btnWebSet.Location = new System.Drawing.Point(270, 60);
+            this.btnWebSet.Name = "btnWebSet";
+            this.btnWebSet.Size = new System.Drawing.Size(110, 32);
+            this.btnWebSet.Text = "接口设置";
+            this.btnWebSet.Visible = false;
+            this.btnWebSet.Click += new System.EventHandler(this.btnWebSet_Click);
+            //
+            // btnWebSync
+            //
+            this.btnWebSync.Location = new System.Drawing.Point(395, 60);
+            this.btnWebSync.Name = "btnWebSync";
+            this.btnWebSync.Size = new System.Drawing.Size(110, 32);
+            this.btnWebSync.Text = "立即同步";
+            this.btnWebSync.Visible = false;
+            this.btnWebSync.Click += new System.EventHandler(this.btnWebSync_Click);
+            //
             // PBar
             //
             this.PBar.Location = new System.Drawing.Point(20, 110);
             this.PBar.Name = "PBar";
-            this.PBar.Size = new System.Drawing.Size(360, 16);
+            this.PBar.Size = new System.Drawing.Size(485, 16);
             this.PBar.Visible = false;
             //
             // timerMessage
@@ -170,10 +253,12 @@ namespace MidaRen
             //
             // frmMain
             //
-            this.ClientSize = new System.Drawing.Size(400, 145);
+            this.ClientSize = new System.Drawing.Size(525, 145);
             this.Controls.Add(this.lblMessage);
             this.Controls.Add(this.btnUpload);
             this.Controls.Add(this.btnSetup);
+            this.Controls.Add(this.btnWebSet);
+            this.Controls.Add(this.btnWebSync);
             this.Controls.Add(this.PBar);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;

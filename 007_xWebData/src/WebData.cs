@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ApiPub;
+using DalneTro;
 
 namespace xWebData
 {
@@ -252,11 +253,10 @@ namespace xWebData
                             }
 
                             sql =
-                                "insert into a_ware_supplier(local_id,supplier_code,ware_name,car_desc,brand,quality,modtime,quote_price,ware_unit,ware_code,virtual_stock,edited) values(:local_id,:supplier_code,:ware_name,:car_desc,:brand,:quality,:modtime,:quote_price,:ware_unit,:ware_code,:virtual_stock,:edited)";
+                                "insert into a_ware_supplier(supplier_code,ware_name,car_desc,brand,quality,modtime,quote_price,ware_unit,ware_code,virtual_stock,edited,local_id) values(:supplier_code,:ware_name,:car_desc,:brand,:quality,:modtime,:quote_price,:ware_unit,:ware_code,:virtual_stock,:edited,:local_id)";
                         }
 
                         MyCommand.SetCommandText(sql);
-                        MyCommand.AddParam("local_id", ls_local_id);
                         MyCommand.AddParam("supplier_code",
                             MyDataControl.GetFieldValue(urlDataTable, n, "supplier_code"));
                         MyCommand.AddParam("ware_name", MyDataControl.GetFieldValue(urlDataTable, n, "ware_name"));
@@ -272,6 +272,7 @@ namespace xWebData
                         MyCommand.AddParam("virtual_stock",
                             Comm.StrToDouble(MyDataControl.GetFieldValue(urlDataTable, n, "virtual_stock")));
                         MyCommand.AddParam("edited", edited);
+                        MyCommand.AddParam("local_id", ls_local_id);
                         MyCommand.Update();
                     }
 

@@ -1,4 +1,5 @@
 using ApiPub;
+using DalneTro;
 using System;
 using System.Text;
 using System.Windows.Forms;
@@ -289,7 +290,7 @@ namespace xWebData
                     }
                     else
                     {
-                        if (ApiPub.MyDataControl.GetFieldValue(odt_item, i, "virtual_stock") != "0")
+                        if (MyDataControl.GetFieldValue(odt_item, i, "virtual_stock") != "0")
                         {
                             di_edited = 1;
                         }
@@ -298,15 +299,15 @@ namespace xWebData
                             + per_id.Replace("'", "''") + "',:supplier_code,:ware_name,:car_desc,:brand,:quality,:modtime,:ware_unit,:ware_code,:virtual_stock,:edited)";
                     }
                     odc.SetCommandText(ls_sql);
-                    odc.AddParam("supplier_code", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "supplier_code"));
-                    odc.AddParam("ware_name", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "ware_name"));
-                    odc.AddParam("car_desc", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "car_desc"));
-                    odc.AddParam("brand", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "brand"));
-                    odc.AddParam("quality", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "quality"));
+                    odc.AddParam("supplier_code", MyDataControl.GetFieldValue(odt_item, i, "supplier_code"));
+                    odc.AddParam("ware_name", MyDataControl.GetFieldValue(odt_item, i, "ware_name"));
+                    odc.AddParam("car_desc", MyDataControl.GetFieldValue(odt_item, i, "car_desc"));
+                    odc.AddParam("brand", MyDataControl.GetFieldValue(odt_item, i, "brand"));
+                    odc.AddParam("quality", MyDataControl.GetFieldValue(odt_item, i, "quality"));
                     odc.AddParam("modtime", ldt_modtime);
-                    odc.AddParam("ware_unit", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "ware_unit"));
-                    odc.AddParam("ware_code", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "ware_code"));
-                    odc.AddParam("virtual_stock", ApiPub.MyDataControl.GetFieldValue(odt_item, i, "virtual_stock"));
+                    odc.AddParam("ware_unit", MyDataControl.GetFieldValue(odt_item, i, "ware_unit"));
+                    odc.AddParam("ware_code", MyDataControl.GetFieldValue(odt_item, i, "ware_code"));
+                    odc.AddParam("virtual_stock", MyDataControl.GetFieldValue(odt_item, i, "virtual_stock"));
                     odc.AddParam("edited", di_edited);
                     odc.Update();
                     di_cnt = di_cnt + 1;

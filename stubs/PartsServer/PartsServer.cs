@@ -35,13 +35,14 @@ namespace PartsServer
             Port = args.Length > 1 ? int.Parse(args[1]) : 80;
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-            try
-            {
-                // The Cyrerix plug-in calls its host by name; the setup script points it here.
-                if (Dns.GetHostAddresses("service.cyrerix.com").Contains(IPAddress.Loopback))
-                    listener.Prefixes.Add("http://service.cyrerix.com:" + Port + "/");
-            }
-            catch (Exception) { }
+            // The Cyrerix plug-ins call their host by name; the setup script points it here.
+            foreach (string host in new[] { "service.cyrerix.com", "service.supplier.example" })
+                try
+                {
+                    if (Dns.GetHostAddresses(host).Contains(IPAddress.Loopback))
+                        listener.Prefixes.Add("http://" + host + ":" + Port + "/");
+                }
+                catch (Exception) { }
             listener.Start();
             Console.WriteLine("PartsServer on port " + Port + ", data " + Data);
             while (true)

@@ -1,4 +1,5 @@
 using ApiPub;
+using DalneTro;
 using System;
 using System.Collections.Generic;
 using System.Data;
