@@ -291,7 +291,8 @@ namespace MidaRen
                 ini.Write("WEBDATA", "UPLOADWARE", s_WareType);
             if(s_WareType == "3")
                 ini.Write("WEBDATA", "UPLOADDLL", s_dllname);
-            
+            //隐藏的对话框在Mono下不会结束ShowDialog，设置完成后关闭
+            this.Close();
         }
 
         private static bool IsInStartupFolder(string path)
