@@ -94,9 +94,12 @@ namespace Tests
             };
             using (Process p = Process.Start(start))
             {
-                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-                Assert.True(p.WaitForExit(60000), scenario + " did not end");
-                Assert.True(p.ExitCode == 0, output);
+                if (!p.WaitForExit(60000))
+                {
+                    p.Kill();
+                    Assert.True(false, scenario + " did not end (a dialog left open?)");
+                }
+                Assert.True(p.ExitCode == 0, p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd());
             }
         }
 
