@@ -1,6 +1,4 @@
 using System;
-using System.Data.Odbc;
-using System.IO;
 using System.Linq;
 using ApiPub;
 using DalneTro;
