@@ -55,6 +55,13 @@ namespace Tests
         }
 
         [Fact]
+        public void CyrerixSettingsForTheDealersDatabaseThenSyncNowReadsEachDepot()
+        {
+            ClientProcess.Run("CyrerixDatabaseSync");
+            Assert.Equal(new[] { "E0101\t6\t35", "E0201\t4\t36.5" }, platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)).OrderBy(x => x));
+        }
+
+        [Fact]
         public void ACsvIsMappedWrittenAndUploadedAndCoverTakesTheRestOffShelf()
         {
             ClientProcess.Run("ExcelUpload");
@@ -245,6 +252,29 @@ namespace Tests
             Assert.Equal("MYSQL|127.0.0.1|dealer_test|dealer|dealer", string.Join("|", Ini().Read("DATABASE", "Driver", ""),
                 Ini().Read("DATABASE", "Server", ""), Ini().Read("DATABASE", "Database", ""), Ini().Read("DATABASE", "User", ""),
                 EncryptAndDecrypt.DecryptDES(Ini().Read("DATABASE", "Password", ""), "KEY_HERE")));
+        }
+
+        private static void CyrerixDatabaseSync()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=3\nUploadPrice=Y\nUPLOADDLL=xCyrerix.dll\n");
+            // The user's part in 接口设置: the database settings, then 保存.
+            System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
+            user.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Name == "FormConnect").ToList())
+                {
+                    user.Stop();
+                    foreach (string[] v in new[] { new[] { "Server", "127.0.0.1" }, new[] { "database", "cyrerix_east" }, new[] { "User", "east" },
+                        new[] { "Password", "east-pass-1" }, new[] { "version", "2" }, new[] { "depid", "01,02" }, new[] { "checkdep", "1,1" } })
+                        Find(f, "txt" + v[0]).Text = v[1];
+                    ((Button)Find(f, "btnOk")).PerformClick();
+                }
+            };
+            user.Start();
+            ((Button)main.Controls["btnWebSet"]).PerformClick();
+
+            ((Button)main.Controls["btnWebSync"]).PerformClick();
+            Assert.Equal("共上传库存记录2条", main.Controls["lblMessage"].Text);
         }
 
         private static void WebSync(string dll, string data)

@@ -66,6 +66,31 @@ namespace Tests
                 "CY002机油滤清器\t25");
         }
 
+        /// <summary>Cyrerix without webname reads the dealer's SQL Server (the stand-in on 1433), a depot at a time.</summary>
+        private static string CyrerixDatabase(string password)
+        {
+            return "[Cyrerix]\nServer=127.0.0.1\ndatabase=cyrerix_east\nUser=east\nPassword=" + EncryptAndDecrypt.EncryptDES(password, "KEY_HERE")
+                + "\nversion=2\ndepid=01,02\ncheckdep=1,1\n";
+        }
+
+        [Fact]
+        public void CyrerixDatabaseModeUploadsEachDepotsStockThenTheChange()
+        {
+            UploadsAllThenTheChangedWareAlone(Ini("123456", "xCyrerix.dll", CyrerixDatabase("east-pass-1")),
+                () => PartsServer.EditData(platform.Data, "cyrerix.json", "\"wareamount\": 4,", "\"wareamount\": 2,"),
+                "E0201\t2");
+            Assert.Contains("13800000000\tE0101\t6\t35", platform.Uploaded());
+        }
+
+        [Fact]
+        public void CyrerixDatabaseModeWithAWrongPasswordLogsAndUploadsNothing()
+        {
+            Install.Reset(Ini("123456", "xCyrerix.dll", CyrerixDatabase("wrong")));
+            Assert.Equal(0, Cycle(new TheDoData()));
+            Assert.Contains("GetDBDataLogin failed for user 'east'.", Install.Log());
+            Assert.Empty(platform.Uploaded());
+        }
+
         [Fact]
         public void QuadeRioPagesTheCompanysCatalogue()
         {

@@ -1,6 +1,7 @@
 // Stand-in, not part of the product: one small HTTP server on 127.0.0.1 that plays the parts
 // platform (WebUrl: login, hpsign, ware upload, version list and its files) and the dealers' web
-// services the plug-ins read (Cyrerix FitService, QuadeRio ERPService, ThreeMain Service.asmx).
+// services the plug-ins read (Cyrerix FitService, QuadeRio ERPService, ThreeMain Service.asmx);
+// it starts the Cyrerix dealer's SQL Server stand-in (SqlServer.cs) on 127.0.0.1:1433 beside it.
 // Its data lives in the folder given on the command line (see data/ beside this file); the data
 // files are read again on every request, so a changed stock is served at once. What it is sent
 // is kept in that folder too: wares.json (the wares each account holds) and upload.log.
@@ -43,6 +44,7 @@ namespace PartsServer
                         listener.Prefixes.Add("http://" + host + ":" + Port + "/");
                 }
                 catch (Exception) { }
+            SqlServer.Start(1433);
             listener.Start();
             Console.WriteLine("PartsServer on port " + Port + ", data " + Data);
             while (true)
@@ -80,14 +82,14 @@ namespace PartsServer
 
         // ---------- the platform ----------
 
-        static List<Dictionary<string, object>> Read(string file)
+        internal static List<Dictionary<string, object>> Read(string file)
         {
             string f = Path.Combine(Data, file);
             if (!File.Exists(f)) return new List<Dictionary<string, object>>();
             return Json.Deserialize<List<Dictionary<string, object>>>(File.ReadAllText(f));
         }
 
-        static string Str(Dictionary<string, object> d, string key)
+        internal static string Str(Dictionary<string, object> d, string key)
         {
             object v;
             return d != null && d.TryGetValue(key, out v) && v != null ? Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture) : "";
