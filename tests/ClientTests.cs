@@ -74,6 +74,12 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMappingDropDownListsTheColumnsOfTheFileOpenedOnce()
+        {
+            ClientProcess.Run("ExcelMapping");
+        }
+
+        [Fact]
         public void ChoosingTheDealerSoftwareSetsUpItsDatabaseForTheService()
         {
             DealerDatabaseTests.Sql("drop database if exists dealer_test", "create database dealer_test character set utf8mb4");
@@ -201,6 +207,21 @@ namespace Tests
 
             Ini().Write("ExcelData", "产品名称", "[]");
             Assert.Equal(-2, UploadCsv(main, "A100,刹车片,博世,6,88\n"));
+        }
+
+        private static void ExcelMapping()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=1\n");
+            string file = Install.File("mapping.csv");
+            System.IO.File.WriteAllText(file, "编码,名称,品牌,库存,价格\nA100,刹车片,博世,5,88\n");
+            frmUploadExcelFirst excel = new frmUploadExcelFirst(main.DoData);
+            excel.Show();
+            Find(excel, "txtExcelFile").Text = file;
+            ((Button)Find(excel, "btnOpen")).PerformClick();
+            DataGridView mapping = (DataGridView)Find(excel, "dgv_FieldRelation");
+            mapping.CurrentCell = mapping.Rows[0].Cells[1];
+            ComboBox columns = mapping.Controls.OfType<ComboBox>().Single(c => c.Visible);
+            Assert.Equal(new[] { "编码", "名称", "品牌", "库存", "价格", "" }, columns.Items.Cast<System.Data.DataRowView>().Select(r => r["Name"].ToString()));
         }
 
         private static Control Find(Form form, string name)

@@ -100,6 +100,7 @@ namespace MidaRen
                 dr[0] = "";
                 dr[1] = "";
                 dc.Rows.Add(dr);
+            this.dgv_FieldRelation.Controls.Add(this.cmb_Temp);
             //设置值数据指定为Value列
             cmb_Temp.ValueMember = "Value";
             //设置显示的数据指定为Name列
@@ -110,7 +111,6 @@ namespace MidaRen
             cmb_Temp.Visible = false;
             cmb_Temp.SelectedIndexChanged += new EventHandler(cmb_Temp_SelectedIndexChanged);
 
-            this.dgv_FieldRelation.Controls.Add(this.cmb_Temp);
         }
 
         private void BindData()
