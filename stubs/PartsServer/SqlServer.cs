@@ -156,18 +156,18 @@ namespace PartsServer
 
         // ---------- statements ----------
 
-        /// <summary>sp_executesql's statement with its @parameters put in as literals.</summary>
+        /// <summary>sp_executesql's statement with its @parameters put in as literals; null for any other call.</summary>
         static string RpcText(byte[] m)
         {
             int at = U32(m, 0);
-            if (U16(m, at) != 0xFFFF || U16(m, at + 2) != 10) throw new NotSupportedException("RPC other than sp_executesql");
+            if (U16(m, at) != 0xFFFF || U16(m, at + 2) != 10) return null;
             at += 6;
             List<string> names = new List<string>(), values = new List<string>();
             while (at < m.Length)
             {
                 names.Add(Encoding.Unicode.GetString(m, at + 1, m[at] * 2));
                 at += 1 + m[at] * 2 + 1;
-                if (m[at] != NVarChar || U16(m, at + 1) == 0xFFFF) throw new NotSupportedException("parameter type " + m[at]);
+                if (m[at] != NVarChar || U16(m, at + 1) == 0xFFFF) return null;
                 int length = U16(m, at + 8);
                 values.Add(length == 0xFFFF ? null : Encoding.Unicode.GetString(m, at + 10, length));
                 at += 10 + (length == 0xFFFF ? 0 : length);
@@ -183,9 +183,9 @@ namespace PartsServer
         static byte[] Execute(Dictionary<string, object> dealer, string sql)
         {
             Console.WriteLine("SQL " + sql);
-            Match exec = Regex.Match(sql, @"^\s*exec\s+upfit_fittingsinfo\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Match exec = Regex.Match(sql ?? "", @"^\s*exec\s+upfit_fittingsinfo\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!exec.Success)
-                return new Tokens().Error(2812, 16, "Only upfit_fittingsinfo runs here: " + sql).Done(2, 0).ToArray();
+                return new Tokens().Error(2812, 16, "Only upfit_fittingsinfo runs here.").Done(2, 0).ToArray();
             string[] args = Regex.Matches(exec.Groups[1].Value, @"'(?:[^']|'')*'|[^,'\s]+").Cast<Match>()
                 .Select(a => a.Value.StartsWith("'") ? a.Value.Substring(1, a.Length - 2).Replace("''", "'") : a.Value).ToArray();
             var rows = ((System.Collections.ArrayList)dealer["stock"]).Cast<Dictionary<string, object>>()
