@@ -79,5 +79,20 @@ namespace Tests
             Assert.Equal(-4, new TheDoData().ConnectDataBase(ref msg));
             Assert.Contains("OpenDataBase [DATABASE]", Install.Log());
         }
+
+        [Fact]
+        public void APackageWhoseSqlFailsIsNotRecordedAsInstalled()
+        {
+            PartsServer.EditData(platform.Data, Path.Combine("files", "xLocalData", "xLocalData.xml"), "</INITDB>", "<SQL8>insert into no_such_table values(1)</SQL8></INITDB>");
+            Install.Reset(Ini("dealer"));
+            string msg = "";
+            new TheDoData().ConnectDataBase(ref msg);
+            Assert.Contains("no_such_table", Install.Log());
+            Assert.DoesNotContain("DB升级成功！", Install.Log());
+
+            platform.Reset();
+            Assert.Equal(1, new TheDoData().ConnectDataBase(ref msg));
+            Assert.Contains("DB升级成功！goods:1:2", Install.Log());
+        }
     }
 }

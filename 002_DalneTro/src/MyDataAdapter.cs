@@ -73,17 +73,24 @@ namespace DalneTro
         {
             if (SqlDA != null)
             {
-                SqlDA.SelectCommand.Parameters.AddWithValue(ParameterName, value);
+                if (value == null)
+                    SqlDA.SelectCommand.Parameters.AddWithValue(ParameterName, System.DBNull.Value);
+                else
+                    SqlDA.SelectCommand.Parameters.AddWithValue(ParameterName, value);
                 return;
             }
             if (OdbcDA != null)
             {
                 // The SQL text is edited in place: "@name" followed by a comma, a close
-                // parenthesis, a space or the end of text becomes "?". A name that is the prefix
-                // of another name would also rewrite that longer name.
+                // parenthesis, a space, a line break, a tab, a semicolon or the end of text becomes
+                // "?". A name that is the prefix of another name would also rewrite that longer name.
                 OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ",", "?,");
                 OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ")", "?)");
                 OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + " ", "? ");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\r", "?\r");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\n", "?\n");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\t", "?\t");
+                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ";", "?;");
                 // Handles a parameter that ends the statement, since none of the replacements
                 // above caught it.
                 if (OdbcDA.SelectCommand.CommandText.Substring(OdbcDA.SelectCommand.CommandText.Length - ParameterName.Length) == ParameterName)

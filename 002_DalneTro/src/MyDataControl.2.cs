@@ -96,7 +96,10 @@ namespace DalneTro
             {
                 if (SqlDbCmd != null)
                 {
-                    SqlDbCmd.Parameters.AddWithValue(ParameterName, value);
+                    if (value == null)
+                        SqlDbCmd.Parameters.AddWithValue(ParameterName, System.DBNull.Value);
+                    else
+                        SqlDbCmd.Parameters.AddWithValue(ParameterName, value);
                     return;
                 }
                 if (OdbcDbCmd != null)
@@ -107,6 +110,10 @@ namespace DalneTro
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ",", "?,");
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ")", "?)");
                     OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + " ", "? ");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\r", "?\r");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\n", "?\n");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\t", "?\t");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ";", "?;");
                     // A parameter name longer than the command text makes Substring throw.
                     if (OdbcDbCmd.CommandText.Substring(OdbcDbCmd.CommandText.Length - ParameterName.Length) == ParameterName)
                     {
@@ -170,7 +177,7 @@ namespace DalneTro
                         errPa = OdbcDbCmd.CommandText + "\r\n";
                         for (int cc = 0; cc < OdbcDbCmd.Parameters.Count; cc++)
                         {
-                            if (OdbcDbCmd.Parameters[cc].Value == System.DBNull.Value)
+                            if (OdbcDbCmd.Parameters[cc].Value == null || OdbcDbCmd.Parameters[cc].Value == System.DBNull.Value)
                                 errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName.ToString() + "=null\r\n";
                             else
                                 errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName.ToString() + "=" + OdbcDbCmd.Parameters[cc].Value.ToString() + "\r\n";
@@ -289,6 +296,8 @@ namespace DalneTro
                             catch (System.Exception) { continue; }
                             dataTable.Rows.Add(dataRow);
                         }
+                        theReader.Close();
+                        myOdbcCommand.Dispose();
                         reTable.Data = dataTable;
                     }
                     else

@@ -23,15 +23,19 @@ namespace DalneTro
         private string GetInsertSql(string TableName, System.Data.DataColumn[] PrimaryKey, DataColumnCollection UpdateColumn)
         {
             // Column names are joined in collection order, so the column list and the values list
-            // line up by position.
+            // line up by position. Read-only columns (identity, computed) are left out, as in
+            // GetUpdateSql.
             string retSql = "insert into " + TableName + "(";
             string strValue = " values" + "(";
             // An empty UpdateColumn leaves no trailing comma, so the Remove below cuts the opening
             // parenthesis instead and the statement is malformed.
             for (int i = 0; i < UpdateColumn.Count; i++)
             {
-                retSql = retSql + UpdateColumn[i].ColumnName + ",";
-                strValue = strValue + "@" + UpdateColumn[i].ColumnName + ",";
+                if (!UpdateColumn[i].ReadOnly)
+                {
+                    retSql = retSql + UpdateColumn[i].ColumnName + ",";
+                    strValue = strValue + "@" + UpdateColumn[i].ColumnName + ",";
+                }
             }
             //移去最后一个逗号
             retSql = retSql.Remove(retSql.Length - 1, 1);
@@ -44,8 +48,11 @@ namespace DalneTro
         {
             for (int i = 0; i < UpdateColumn.Count; i++)
             {
-                object ObjValue = MyDataControl.GetObjFieldValue(this, iRow, UpdateColumn[i].ColumnName);
-                MyUC.AddParam("@" + UpdateColumn[i].ColumnName, ObjValue);
+                if (!UpdateColumn[i].ReadOnly)
+                {
+                    object ObjValue = MyDataControl.GetObjFieldValue(this, iRow, UpdateColumn[i].ColumnName);
+                    MyUC.AddParam("@" + UpdateColumn[i].ColumnName, ObjValue);
+                }
             }
         }
         private string GetUpdateSql(string TableName, System.Data.DataColumn[] PrimaryKey, DataColumnCollection UpdateColumn)

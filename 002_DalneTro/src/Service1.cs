@@ -104,6 +104,8 @@ namespace DalneTro
         
         protected override void OnStop()
         {
+            if (t != null)
+                t.Dispose();
         }
 
 
@@ -118,61 +120,66 @@ namespace DalneTro
             {
                 return;
             }
-
-            iniFie lp_iniFile = new iniFie();
-            string ini = Comm.GetThisPath() + "\\" + "MidaRen.ini";
-            lp_iniFile.ls_iniFileFullPath = ini;
-
-           if (lp_iniFile.Read("WEBDATA", "UploadTime", "") == "")
+            bIsUploading = true;
+            try
             {
-                iMin = 0;
-            }
-            DoData.hpsign = lp_iniFile.Read("WEBDATA", "hpsign", "");
 
-            if (DoData.hpsign != "")
-            {
-                DoData.hpsign = EncryptAndDecrypt.DecryptDES(DoData.hpsign, "<PW_KEY>");
-            }
+                iniFie lp_iniFile = new iniFie();
+                string ini = Comm.GetThisPath() + "\\" + "MidaRen.ini";
+                lp_iniFile.ls_iniFileFullPath = ini;
+
+               if (lp_iniFile.Read("WEBDATA", "UploadTime", "") == "")
+                {
+                    iMin = 0;
+                }
+                DoData.hpsign = lp_iniFile.Read("WEBDATA", "hpsign", "");
+
+                if (DoData.hpsign != "")
+                {
+                    DoData.hpsign = EncryptAndDecrypt.DecryptDES(DoData.hpsign, "<PW_KEY>");
+                }
              
             
-            if (iMin == 0)
-            {
-                if (bConnectDB == false)
+                if (iMin == 0)
                 {
-                    if (BeginDatabase() < 0)
+                    if (bConnectDB == false)
                     {
-                        Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "BeginDatabase<0 " + iHttpReturn);
-                        return;
+                        if (BeginDatabase() < 0)
+                        {
+                            Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "BeginDatabase<0 " + iHttpReturn);
+                            return;
+                        }
+                        bConnectDB = true;
                     }
-                    bConnectDB = true;
+
+                    string strInfor1 = "";
+                    iHttpReturn = DoData.GoLogin(ref strInfor1);
+                    Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "登录 " + strInfor1  + iHttpReturn);
+                
+                    iMin = 1;
+                }
+                iMin= iMin + 1;
+                if (iMin<0)
+                {
+                    return;
                 }
 
-                string strInfor1 = "";
-                iHttpReturn = DoData.GoLogin(ref strInfor1);
-                Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "登录 " + strInfor1  + iHttpReturn);
-                
-                iMin = 1;
-            }
-            iMin= iMin + 1;
-            if (iMin<0)
-            {
-                return;
-            }
+                if (iMin > 10)
+                {
+                    iMin = 1;
+                }
 
-            if (iMin > 10)
-            {
-                iMin = 1;
+                 if (DoData.hpsign == "")
+                {
+                    Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "没有取得hpsign，无法上传！");
+                    return;
+                }
+                iHttpReturn = DoData.UploadData(iMin);
             }
-
-             if (DoData.hpsign == "")
+            finally
             {
-                Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "没有取得hpsign，无法上传！");
-                return;
+                bIsUploading = false;
             }
-            bIsUploading = true;
-            iHttpReturn = DoData.UploadData(iMin);
-
-            bIsUploading = false;
             
 		}
 

@@ -202,7 +202,7 @@ namespace DalneTro
 
             StreamWriter w = new StreamWriter(FileName, Append, Encoding.GetEncoding("utf-8"));
             DateTime d = DateTime.Now;
-            string s = d.ToString("yyyy-MM-dd hh:mm:ss");
+            string s = d.ToString("yyyy-MM-dd HH:mm:ss");
             w.Write(s + Content + "\r\n");
             w.Close();
         }
@@ -752,8 +752,10 @@ namespace DalneTro
 
             if (xmldataNode != null)
             {
-                WriteInitSql(SoftDBC, iDebug, xmldataNode, "INITDB");
-                WriteInitSql(DBCWellevoData, iDebug, xmldataNode, "INITACDB");
+                if (WriteInitSql(SoftDBC, iDebug, xmldataNode, "INITDB") < 0)
+                    return -1;
+                if (WriteInitSql(DBCWellevoData, iDebug, xmldataNode, "INITACDB") < 0)
+                    return -1;
             }
             return 1;
         }
@@ -1259,7 +1261,7 @@ namespace DalneTro
 
                             string Lversion = Comm.GetFileVersion(UpdateFile);
                             WriteDebug(iDebug, "LocalVersion=" + Lversion + " LocalSoftType=" + softType);
-                            if (Lversion != "" && String.Compare(Lversion, version) < 0)
+                            if (Lversion != "" && new Version(Lversion) < new Version(version))
                             {
                                 if (softName == "" || softName.IndexOf(softType) >= 0)
                                 {
