@@ -55,9 +55,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ThreeMainSyncNowCountsTheCompanysDepotsAndPricesFromTheConfiguredDepot()
+        {
+            ClientProcess.Run("ThreeMainDepotSync", platform.Data);
+            string[] tm001 = platform.Uploaded().Where(l => l.Contains("\tTM001\t")).ToArray();
+            Assert.Equal(3, tm001.Length);
+            Assert.All(tm001, l => Assert.EndsWith("\tTM001\t7\t280", l));
+        }
+
+        [Fact]
         public void CyrerixSettingsForTheDealersDatabaseThenSyncNowReadsEachDepot()
         {
             ClientProcess.Run("CyrerixDatabaseSync");
+            Assert.Equal(new[] { "E0101\t6\t35", "E0201\t4\t36.5" }, platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void CyrerixSyncNowThatTheServiceRefusesKeepsTheStock()
+        {
+            ClientProcess.Run("CyrerixWebSyncRefused");
+            Assert.Equal(new[] { "CY001刹车片\t12", "CY002机油滤清器\t30" }, platform.Uploaded().Select(l => string.Join("\t", l.Split('\t'), 1, 2)).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void CyrerixSyncNowThatTheDatabaseRefusesKeepsTheStock()
+        {
+            ClientProcess.Run("CyrerixDatabaseSyncRefused");
             Assert.Equal(new[] { "E0101\t6\t35", "E0201\t4\t36.5" }, platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)).OrderBy(x => x));
         }
 
@@ -296,6 +319,52 @@ namespace Tests
 
             ((Button)main.Controls["btnWebSync"]).PerformClick();
             Assert.Equal("共上传库存记录2条", main.Controls["lblMessage"].Text);
+        }
+
+        private static void CyrerixWebSyncRefused()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=3\nUploadPrice=Y\nUPLOADDLL=xCyrerix.dll\n[Cyrerix]\nwebname=demo\nappkey=key-1\napppwd=pwd-1\n");
+            ((Button)main.Controls["btnWebSync"]).PerformClick();
+            Assert.Equal("共上传库存记录2条", main.Controls["lblMessage"].Text);
+            // The user's part: OK to the service's answer.
+            System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 100 };
+            user.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                    f.Close();
+            };
+            user.Start();
+
+            Ini().Write("Cyrerix", "apppwd", "wrong");
+            ((Button)main.Controls["btnWebSync"]).PerformClick();
+            Assert.Equal("同步失败！-12", main.Controls["lblMessage"].Text);
+        }
+
+        private static void CyrerixDatabaseSyncRefused()
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=3\nUploadPrice=Y\nUPLOADDLL=xCyrerix.dll\n[Cyrerix]\nServer=127.0.0.1\ndatabase=cyrerix_east\nUser=east\nPassword="
+                + EncryptAndDecrypt.EncryptDES("east-pass-1", "KEY_HERE") + "\nversion=2\ndepid=01,02\ncheckdep=1,1\n");
+            ((Button)main.Controls["btnWebSync"]).PerformClick();
+            Assert.Equal("共上传库存记录2条", main.Controls["lblMessage"].Text);
+
+            Ini().Write("Cyrerix", "Password", EncryptAndDecrypt.EncryptDES("wrong", "KEY_HERE"));
+            ((Button)main.Controls["btnWebSync"]).PerformClick();
+            Assert.Equal("同步失败！-12", main.Controls["lblMessage"].Text);
+        }
+
+        private static void ThreeMainDepotSync(string data)
+        {
+            frmMain main = StartLoggedIn("UPLOADWARE=3\nUploadPrice=Y\nUPLOADDLL=xThreeMain.dll\n"
+                + "[ThreeMain]\nServerName=127.0.0.1\nServerPort=80\nCheckInfo=tm-check-1\nDBName=ERP01\nCompany=1\n");
+            Button sync = (Button)main.Controls["btnWebSync"];
+            sync.PerformClick();
+            // Depot B is another company's: neither its stock nor its price is this dealer's.
+            PartsServer.ThreeMainSql(data, "insert into b_depot values('B', 2)");
+            PartsServer.ThreeMainSql(data, "insert into P_STOCK values('TM001', 'B', 9, 999, '2026-01-01')");
+            sync.PerformClick();
+            Ini().Write("ThreeMain", "Depot", "A");
+            PartsServer.ThreeMainSql(data, "update P_STOCK set FDate='2026-01-09' where depot='B'");
+            sync.PerformClick();
         }
 
         private static void WebSync(string dll, string data)

@@ -67,6 +67,34 @@ namespace Tests
             Assert.Equal("13800000000\tG1\t9\t88.5", platform.Uploaded().Last());
         }
 
+        private static string Local(string sql)
+        {
+            using (OdbcConnection db = new OdbcConnection("DSN=" + Install.Dsn))
+            {
+                db.Open();
+                return new OdbcCommand(sql, db).ExecuteScalar().ToString();
+            }
+        }
+
+        [Fact]
+        public void KeepsQuotesAsTheyAreAndUploadsAChangedUnit()
+        {
+            Install.Reset(Ini("dealer"));
+            TheDoData doData = new TheDoData();
+            string msg = "";
+            Assert.Equal(1, doData.ConnectDataBase(ref msg));
+            Assert.Equal(1, doData.GoLogin(ref msg));
+            Assert.Equal(3, doData.UploadData(1));
+            Assert.Equal("O'Neil 油封", Local("select ware_name from a_ware_supplier where local_id='G2'"));
+
+            // The dealer's trigger marks the row changed whichever column changed; here the unit alone.
+            System.Threading.Thread.Sleep(1100); // modtime counts whole seconds
+            Sql("update goods set unit='盒' where code='G1'", "update wellevo_ware_supplier set modtime=date_format(now(),'%Y-%m-%d %H:%i:%s') where local_id='G1'");
+            new iniFie { ls_iniFileFullPath = Install.File("MidaRen.ini") }.Write("WEBDATA", "UploadTime", "");
+            Assert.Equal(1, doData.UploadData(1));
+            Assert.Equal("盒", Local("select ware_unit from a_ware_supplier where local_id='G1'"));
+        }
+
         [Fact]
         public void AWrongDealerPasswordOrNoDealerDatabaseIsLogged()
         {

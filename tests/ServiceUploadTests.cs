@@ -86,9 +86,36 @@ namespace Tests
         public void CyrerixDatabaseModeWithAWrongPasswordLogsAndUploadsNothing()
         {
             Install.Reset(Ini("123456", "xCyrerix.dll", CyrerixDatabase("wrong")));
-            Assert.Equal(0, Cycle(new TheDoData()));
+            Assert.Equal(-12, Cycle(new TheDoData()));
             Assert.Contains("GetDBDataLogin failed for user 'east'.", Install.Log());
             Assert.Empty(platform.Uploaded());
+        }
+
+        /// <summary>A good cycle, then one whose source fails: -12, and no ware is zeroed or sent again.</summary>
+        private void KeepsTheStockWhenTheSourceFails(string ini, string section, string key, string value)
+        {
+            Install.Reset(ini);
+            TheDoData doData = new TheDoData();
+            Assert.Equal(2, Cycle(doData));
+
+            System.Threading.Thread.Sleep(1100); // modtime counts whole seconds
+            new iniFie { ls_iniFileFullPath = Install.File("MidaRen.ini") }.Write(section, key, value);
+            Assert.Equal(-12, Cycle(doData));
+            Assert.Equal(2, platform.Uploaded().Length);
+        }
+
+        [Fact]
+        public void CyrerixDatabaseModeKeepsTheStockWhenTheDatabaseRefusesTheLogin()
+        {
+            KeepsTheStockWhenTheSourceFails(Ini("123456", "xCyrerix.dll", CyrerixDatabase("east-pass-1")),
+                "Cyrerix", "Password", EncryptAndDecrypt.EncryptDES("wrong", "KEY_HERE"));
+        }
+
+        [Fact]
+        public void QuadeRioKeepsTheStockWhenItsServiceIsUnreachable()
+        {
+            KeepsTheStockWhenTheSourceFails(Ini("123456", "xQuadeRio.dll", "[QuadeRio]\nServerName=http://127.0.0.1/backends/ERPService.svc/DoService\nCompanyName=演示汽配\n"),
+                "QuadeRio", "ServerName", "http://127.0.0.1:1/backends/ERPService.svc/DoService");
         }
 
         [Fact]
@@ -108,6 +135,36 @@ namespace Tests
                 () => PartsServer.ThreeMainSql(platform.Data, "update P_STOCK set VQty=17 where PARTINNO='TM002'"),
                 "TM002\t17");
             Assert.Contains("13800000000\tTM001\t7\t280", platform.Uploaded());
+        }
+
+        private static string ThreeMain(string depot)
+        {
+            return Ini("123456", "xThreeMain.dll", "[ThreeMain]\nServerName=127.0.0.1\nServerPort=80\nCheckInfo=tm-check-1\nDBName=ERP01\nCompany=1\n" + depot);
+        }
+
+        [Fact]
+        public void ThreeMainLeavesOutTheStockOfAnotherCompanysDepot()
+        {
+            UploadsAllThenTheChangedWareAlone(ThreeMain(""),
+                () =>
+                {
+                    PartsServer.ThreeMainSql(platform.Data, "insert into b_depot values('B', 2)");
+                    PartsServer.ThreeMainSql(platform.Data, "insert into P_STOCK values('TM001', 'B', 9, 280, '2026-01-01')");
+                    PartsServer.ThreeMainSql(platform.Data, "update P_STOCK set VQty=17 where PARTINNO='TM002'");
+                },
+                "TM002\t17");
+        }
+
+        [Fact]
+        public void ThreeMainTakesTheLatestPriceOfTheConfiguredDepot()
+        {
+            UploadsAllThenTheChangedWareAlone(ThreeMain("Depot=A\n"),
+                () =>
+                {
+                    PartsServer.ThreeMainSql(platform.Data, "insert into P_STOCK values('TM001', 'B', 9, 999, '2026-01-09')");
+                    PartsServer.ThreeMainSql(platform.Data, "update P_STOCK set VQty=17 where PARTINNO='TM002'");
+                },
+                "TM002\t17");
         }
 
         [Fact]

@@ -204,7 +204,7 @@ namespace xWebData
             catch ( Exception e)
             {
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "GetDBData" + e.Message);
-                return iRetCount;
+                return -12;
             }
         }
 
@@ -242,8 +242,13 @@ namespace xWebData
             int iCount = 0;
 
             for (int i = 0; i < arrdepid.Length; i++)
-                iCount += GetDeptData(DBCHuipartsData, strInputServer, strInputDatabase, strInputUser, strInputPassword, arrdepid[i], arrcheckdep[i]
+            {
+                int iRet = GetDeptData(DBCHuipartsData, strInputServer, strInputDatabase, strInputUser, strInputPassword, arrdepid[i], i < arrcheckdep.Length ? arrcheckdep[i] : ""
                             , strInputVersion, strQuote_price, strWare_code, strcarseries, strModTime);
+                if (iRet < 0)
+                    return iRet;
+                iCount += iRet;
+            }
 
             MyDataControl.MyUpdateCommand myCommand = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
             myCommand.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1 where (modtime<>'" + strModTime + "' or modtime is null) and virtual_stock<>0");
@@ -381,6 +386,8 @@ namespace xWebData
                     iPageindex++;
                     G_Return_Data = GetPageData(url, strV + "&pageindex=" + iPageindex.ToString());
                 }
+                if (G_Return_Data == null)
+                    return -12;
             }
             catch (System.Exception e)
             {

@@ -168,6 +168,7 @@ namespace xWebData
 									}
 								}
 								MyDataTable MDT = MyDataControl.GetRecordSet(myConn, "select name,'' as moddate,filename,'0' as filesize from SysDataBases where dbid>4 and name not like 'ReportServer%'", "");
+								myConn.Close();
 								string text = "";
 								long length = 0L;
 								for (int i = 0; i < MDT.Data.Rows.Count; i++)
@@ -221,6 +222,7 @@ namespace xWebData
 				{
 					this.DBC.Database = databases[i];
 					this.DBC.Open();
+					this.DBC.Close();
 				}
 			}
 			try
@@ -281,6 +283,8 @@ namespace xWebData
 						{
 							this.txtDB.Text = SQLDB.strDB;
 						}
+						myConn.Close();
+						SQLDB.Dispose();
 					}
 				}
 			}

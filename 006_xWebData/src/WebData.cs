@@ -475,6 +475,9 @@ namespace xWebData
                         == MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "brand")
                         && htDR["quality"].ToString()
                         == MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "quality")
+                        && htDR["ware_unit"].ToString()
+                        == MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "ware_unit")
+                        && (!SoftMDTWare.Data.Columns.Contains("common_code") || htDR["common_code"].ToString() == MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "common_code"))
                         && Comm.StrToDouble(htDR["virtual_stock"].ToString()) == Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "virtual_stock"))
                         && Comm.StrToDouble(htDR["quote_price"].ToString()) == Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "quote_price"))
                         && (!SoftMDTWare.Data.Columns.Contains("local_price1") || Comm.StrToDouble(htDR["local_price1"].ToString()) == Comm.StrToDouble(MyDataControl.GetFieldValue(SoftMDTWare, iIndex, "local_price1")))
@@ -595,7 +598,7 @@ namespace xWebData
         static void UpdateQuotePrice(string id, DataRow DR, DBConnect SoftDBC, string SQL_Get_Quote_Price, string[] WARE_NO_ID_FIND_Field)
         {
             // Does nothing unless both a quote SQL and key fields are configured.
-            if (SQL_Get_Quote_Price != "" && WARE_NO_ID_FIND_Field.Length != 0)
+            if (SQL_Get_Quote_Price != "" && WARE_NO_ID_FIND_Field != null && WARE_NO_ID_FIND_Field.Length != 0)
             {
                 string strSql = SQL_Get_Quote_Price;
                 for (int i = 0; i < WARE_NO_ID_FIND_Field.Length; i++)

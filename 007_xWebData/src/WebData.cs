@@ -103,7 +103,7 @@ namespace xWebData
                 myReq.Method = "POST";
                 myReq.ContentLength = byteArray.Length;
                 myReq.Timeout = 60000;
-                ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
                 myReq.KeepAlive = false;
                 //提交
                 using (Stream stream = myReq.GetRequestStream())
@@ -193,7 +193,7 @@ namespace xWebData
                     Comm.SetProcessBarVisible(PBar, true);
                 }
 
-                while (urlData != null && Comm.StrToInt(urlData.Message.TotalCount.ToString()) > 0)
+                while (urlData != null && Comm.StrToInt(urlData.Message.TotalCount.ToString()) > 0 && urlData.Message.AutopartsListGroup != null && urlData.Message.AutopartsListGroup.Count > 0)
                 {
                     sql = "select * from a_ware_supplier where local_id=''";
                     MyDataTable urlDataTable = MyDataControl.GetRecordSet(DB.DBC, sql);
@@ -281,6 +281,8 @@ namespace xWebData
                 }
 
                 Comm.SetProcessBarVisible(PBar, false);
+                if (urlData == null)
+                    return -12;
             }
             catch (Exception ex)
             {

@@ -134,8 +134,8 @@ namespace xWebData
                     myHttpWebRequest.Abort();
                     myHttpWebResponse.Close();
                     Comm.WriteFile(Comm.GetThisPath() + "\\data.txt", false, szRetMsg);
-                    // A reply without TotalCount is treated as no data, and the caller stops
-                    // paging on the null.
+                    // A reply without TotalCount is treated as a failed page: the caller stops
+                    // paging on the null and ends the run with -12.
                     if (szRetMsg.IndexOf("TotalCount") < 0)
                     {
                         return null;
@@ -156,8 +156,8 @@ namespace xWebData
         }
         /// <summary>
         /// Mirrors the online catalogue of the configured company into a_ware_supplier. It returns
-        /// -1 when no company name is set, -12 on any exception, and otherwise the number of rows
-        /// inserted or updated with new content.
+        /// -1 when no company name is set, -12 on any exception or failed page, and otherwise the
+        /// number of rows inserted or updated with new content.
         /// </summary>
         public static int GetWebDataService(DBConnect DBCHuipartsData)
         {
@@ -197,14 +197,14 @@ namespace xWebData
                 // One timestamp is used for the whole run, both as modtime on every touched row
                 // and as the marker the final sweep compares against. It must stay fixed from the
                 // first page to the last.
-                EditTime = DateTime.Now.ToString("yyyy-MM-dd") + " " + System.DateTime.Now.ToString("HH:mm:ss");
+                EditTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 cmd = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
                 
                 datMsg = GetUrlData(strSQL, szCompanyName, Page);
-            // Paging stops when a fetch fails, when the reply lacks TotalCount, or when TotalCount
-            // is zero or unparsable. A failed page in the middle ends the loop early, and the
-            // sweep then zeroes every item on the pages that were never read.
-            while ( datMsg != null&& Comm.StrToInt(datMsg.Message.TotalCount.ToString())>0)
+            // Paging stops when a fetch fails, when the reply lacks TotalCount, when TotalCount
+            // is zero or unparsable, or when a page lists no items. A failed page ends the run
+            // with -12 before the sweep, so no item on a page that was never read is zeroed.
+            while ( datMsg != null&& Comm.StrToInt(datMsg.Message.TotalCount.ToString())>0 && datMsg.Message.AutopartsListGroup != null && datMsg.Message.AutopartsListGroup.Count > 0)
             {    
                 // This query is meant to return no rows. It only supplies the a_ware_supplier
                 // column layout, so the page's items can be staged as rows of that shape before
@@ -306,6 +306,8 @@ namespace xWebData
                     Page++;
                 datMsg = GetUrlData(szUrl, szCompanyName, Page);
             }
+            if (datMsg == null)
+                return -12;
             // Any row whose modtime is not this run's stamp was not on any page fetched in this
             // run, so it is treated as gone online and its stock is zeroed and flagged. This only
             // holds if every row seen in the run, changed or unchanged, got EditTime written as

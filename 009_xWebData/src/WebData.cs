@@ -25,6 +25,7 @@ namespace xWebData
         {
             FormConnect f = new FormConnect();
             f.ShowDialog();
+            f.Dispose();
         }
 
         public static void WriteFile(string FileName, bool Append, string Content)
@@ -120,6 +121,7 @@ namespace xWebData
                     MessageBox.Show(strExceptionInfo, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     FormConnect f = new FormConnect();
                     f.ShowDialog();
+                    f.Dispose();
                 }
                 return null;
             }
@@ -180,7 +182,7 @@ namespace xWebData
             string ls_sql = "select sum(P_STOCK.VQty) as Qty,"
               + "b_part.PartInno,b_part.PartNo,b_part.NameC,b_part.Stype,b_part.Factory,b_part.Unit" + ls_Brand + "  from P_STOCK "
               + " left outer join b_part on p_stock.PARTINNO=b_part.PARTINNO "
-              + " left outer join b_depot  on b_depot.depotNo=p_stock.depot and b_depot.corpId in (" + ls_Company + ")";
+              + " inner join b_depot  on b_depot.depotNo=p_stock.depot and b_depot.corpId in (" + ls_Company + ")";
             if (ls_Depot != "")
             {
                 // Turns the comma list into quoted literals, e.g. A,B gives ('A','B'). Quotes are
@@ -320,7 +322,7 @@ namespace xWebData
                 string ls_wsql = "";
                 if (ls_Depot != "")
                 {
-                    ls_wsql = " and p_stock.depot in ('" + ls_Depot.Replace("'", "''").Replace(",", "','") + "')";
+                    ls_wsql = " and s.depot in ('" + ls_Depot.Replace("'", "''").Replace(",", "','") + "')";
                 }
                 // For each part, takes OPrp1 from its most recent stock row by FDate. The depot
                 // filter applies to both the subquery and the outer query.
@@ -372,6 +374,7 @@ namespace xWebData
                     MessageBox.Show(ls_result, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     FormConnect f = new FormConnect();
                     f.ShowDialog();
+                    f.Dispose();
                 }
                 return -12;
             }

@@ -116,7 +116,7 @@ namespace xWebData
 
             string szSql = "select sum(P_STOCK.VQty) as Qty,b_part.PartInno,b_part.PartNo,b_part.NameC,b_part.Stype,b_part.Factory,b_part.Unit"+ Brand + "  from P_STOCK " +
                             "    left outer join b_part on p_stock.PARTINNO=b_part.PARTINNO " +
-                            " left outer join b_depot  on b_depot.depotNo=p_stock.depot and b_depot.corpId in (" + Company + ")" ;
+                            " inner join b_depot  on b_depot.depotNo=p_stock.depot and b_depot.corpId in (" + Company + ")" ;
             if(Depot!="")
             { 
                 szSql = szSql  + " where p_stock.depot in ('" + Depot.Replace(",","','") + "')";
@@ -246,7 +246,7 @@ namespace xWebData
                 string sqlDepot="";
                 if (Depot !="")
                 { 
-                      sqlDepot=" and p_stock.depot in ('" + Depot.Replace(",", "','") + "')";
+                      sqlDepot=" and s.depot in ('" + Depot.Replace(",", "','") + "')";
                 }
                 szSql ="select P_STOCK.PARTINNO,(select top 1 OPrp1 from P_STOCK s where s.PARTINNO=P_STOCK.PartInno "+ sqlDepot +" order by FDate desc) as Oprp from P_STOCK  ";
                             

@@ -247,7 +247,7 @@ namespace xWebData
             {
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GetDBData" +
                     e.Message);
-                return 0;
+                return -12;
             }
         }
 
@@ -287,7 +287,10 @@ namespace xWebData
             int ret = 0;
             for (int i = 0; i < depids.Length;i++ )
             {
-                ret += GetDeptData(DB, PBar, Server, Database, User, Password, depids[i], checkdeps[i], Version, quote_price, ware_code,carseries,strModTime);
+                int iRet = GetDeptData(DB, PBar, Server, Database, User, Password, depids[i], i < checkdeps.Length ? checkdeps[i] : "", Version, quote_price, ware_code,carseries,strModTime);
+                if (iRet < 0)
+                    return iRet;
+                ret += iRet;
             }
 
             MyDataControl.MyUpdateCommand UDC = new MyDataControl.MyUpdateCommand(DB.DBC);
@@ -333,9 +336,6 @@ namespace xWebData
             int Pageindex = 1;
             string pagesize = Ini.Read("Cyrerix", "pagesize", "300");
 
-            MyDataControl.MyUpdateCommand UDC = new MyDataControl.MyUpdateCommand(DB.DBC);
-            UDC.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1"); //设置成0,只导入有数的，有变动的
-            UDC.Update();                            //所有配件先置成0，这样效率较高
             strType = "1";
             strChangeTime = "";
             string strPost = "webname="+webname+"&appkey=" + appkey + "&apppwd=" + apppwd +
@@ -349,8 +349,14 @@ namespace xWebData
             if(rd!=null)
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "取得"+rd.plFit.Count);
             else
+            {
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "rd=null");
+                return -12;
+            }
 
+            MyDataControl.MyUpdateCommand UDC = new MyDataControl.MyUpdateCommand(DB.DBC);
+            UDC.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1"); //设置成0,只导入有数的，有变动的
+            UDC.Update();                            //所有配件先置成0，这样效率较高
 
             while (rd!=null && rd.plFit.Count > 0)
             {
@@ -428,6 +434,8 @@ namespace xWebData
             }
 
             Comm.SetProcessBarVisible(PBar, false);                   // 关闭进度条
+            if (rd == null)
+                return -12;
             Ini.Write("Cyrerix", "stocktype", "0");                     //修改配置文件
             Ini.Write("Cyrerix", "changetime", strEndTime);                
             return ReturnCount;                                //返回更新数量
