@@ -97,6 +97,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUpdateCheckComparesVersionsAsNumbers()
+        {
+            ClientProcess.Run("UpdateCheck", platform.Data);
+        }
+
+        [Fact]
+        public void APackageOverTenMegabytesDownloadsWhole()
+        {
+            ClientProcess.Run("PackageDownload", platform.Data);
+        }
+
+        [Fact]
         public void TheMappingDropDownListsTheColumnsOfTheFileOpenedOnce()
         {
             ClientProcess.Run("ExcelMapping");
@@ -227,24 +239,65 @@ namespace Tests
 
             Ini().Write("ExcelData", "UploadModel", "Cover");
             Assert.Equal(3, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,9,\n"));
+            // A row that cannot be stored stops the import: nothing is taken off shelf or uploaded.
+            Assert.True(UploadCsv(main, "A100,刹车片,博世,3000000000,88\nA200,机油格,曼牌,9,\n") < 0);
 
             Ini().Write("ExcelData", "产品名称", "[]");
             Assert.Equal(-2, UploadCsv(main, "A100,刹车片,博世,6,88\n"));
+
+            // A header named twice is an error of that file, not of the program.
+            System.IO.File.WriteAllText(Install.File("parts.csv"), "编码,名称,价格,价格\nA100,刹车片,80,88\n");
+            string msg = "";
+            Assert.Null(frmUploadExcelFirst.GetExcelData(Install.File("parts.csv"), ref msg));
         }
 
         private static void ExcelMapping()
         {
-            frmMain main = StartLoggedIn("UPLOADWARE=1\n");
+            frmMain main = StartLoggedIn("UPLOADWARE=1\nUploadPrice=N\n");
             string file = Install.File("mapping.csv");
             System.IO.File.WriteAllText(file, "编码,名称,品牌,库存,价格\nA100,刹车片,博世,5,88\n");
             frmUploadExcelFirst excel = new frmUploadExcelFirst(main.DoData);
             excel.Show();
+            Assert.False(((CheckBox)Find(excel, "chkPrice")).Checked);
+            Assert.Equal("N", Ini().Read("WEBDATA", "UploadPrice", ""));
             Find(excel, "txtExcelFile").Text = file;
             ((Button)Find(excel, "btnOpen")).PerformClick();
             DataGridView mapping = (DataGridView)Find(excel, "dgv_FieldRelation");
             mapping.CurrentCell = mapping.Rows[0].Cells[1];
             ComboBox columns = mapping.Controls.OfType<ComboBox>().Single(c => c.Visible);
             Assert.Equal(new[] { "编码", "名称", "品牌", "库存", "价格", "" }, columns.Items.Cast<System.Data.DataRowView>().Select(r => r["Name"].ToString()));
+        }
+
+        private static void UpdateCheck(string data)
+        {
+            System.IO.File.WriteAllText(System.IO.Path.Combine(data, "files", "MidaRenUpdateTool.exe"), "");
+            PartsServer.EditData(data, "versionlist.json", "[\n", "[\n  {\"id\": \"108\", \"type\": \"1\", \"name\": \"更新工具\", \"version\": \"0.10.0.0\", \"filename\": \"MidaRenUpdateTool.exe\", \"status\": \"1\"},\n");
+            string tool = Install.File("MidaRenUpdateTool.exe");
+            new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = tool },
+                "[assembly: System.Reflection.AssemblyFileVersion(\"0.9.0.0\")] class Tool { static void Main() { } }");
+            try
+            {
+                Assert.Equal(1, TheDoData.CheckNeedUpdate("http://127.0.0.1/", "", 0));
+            }
+            finally
+            {
+                System.IO.File.Delete(tool);
+            }
+        }
+
+        private static void PackageDownload(string data)
+        {
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(data, "files", "big.gzip"), new byte[11000000]);
+            string local = Install.File("big.gzip");
+            try
+            {
+                Assert.Equal(11000000L, frmUploadFirstRun.DownFile(new ProgressBar(), "http://127.0.0.1/files/big.gzip", 0, local));
+                Assert.Equal(11000000L, new System.IO.FileInfo(local).Length);
+            }
+            finally
+            {
+                System.IO.File.Delete(local);
+            }
         }
 
         private static Control Find(Form form, string name)

@@ -239,7 +239,7 @@ namespace MidaRen
                         {
                             LocalOldFullPath = Application.StartupPath + "\\" + sd.data[i].filename;
                             if (File.Exists(LocalOldFullPath)
-                                && sd.data[i].filename.ToLower().IndexOf("midarenupdatetool.exe") > 0
+                                && sd.data[i].filename.ToLower().IndexOf("midarenupdatetool.exe") >= 0
                                 )
                             {
                                 string WebVersion = sd.data[i].version;
@@ -250,7 +250,7 @@ namespace MidaRen
                                     WebTypes = sd.data[i].version.Substring(sd.data[i].version.LastIndexOf('|') + 1).ToLower();
                                 }
                                 string LocalVersion = Comm.GetFileVersion(LocalOldFullPath);
-                                if (LocalVersion != "" && string.Compare(LocalVersion, WebVersion) < 0)
+                                if (LocalVersion != "" && new Version(LocalVersion) < new Version(WebVersion))
                                 {
                                     if (File.Exists(LocalOldFullPath + ".bak"))
                                     {
@@ -272,7 +272,7 @@ namespace MidaRen
                                 {
                                     LocalOldFullPath = Application.ExecutablePath;
                                     string myLocalVersion = Comm.GetFileVersion(LocalOldFullPath);
-                                    if (myLocalVersion != "" && string.Compare(myLocalVersion, LocalVersion) < 0)
+                                    if (myLocalVersion != "" && new Version(myLocalVersion) < new Version(LocalVersion))
                                     {
                                         if (iDebug > 0)
                                         {

@@ -161,7 +161,7 @@ namespace MidaRen
 
                         int nSecond = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "120"));
                         strVersion = strVersion + "," + nSecond + "," + dllname;
-                        if (dllname.ToLower().IndexOf("three") > 0)
+                        if (dllname.ToLower().IndexOf("three") >= 0)
                         {
                             string zserver = ini.Read("ThreeMain", "ServerName", "");
                             string zserverPort = ini.Read("ThreeMain", "ServerPort", "80");
@@ -174,7 +174,7 @@ namespace MidaRen
 
                             strVersion = strVersion + "," + zcheckinfo  + "," + zserver + "," + zserverPort + "," + zDataBaseName + "," + zdepot + "," + zcompany + "," + zbrand;
                         }
-                        else if (dllname.ToLower().IndexOf("cyrerix") > 0)
+                        else if (dllname.ToLower().IndexOf("cyrerix") >= 0)
                         {
                             string sDatabaseSource1 = ini.Read("Cyrerix", "ServerName", "");
 

@@ -211,7 +211,7 @@ namespace MidaRen
                         string dat = DTExcel.Rows[iRowIndex][strdat].ToString();
                         //最大长度限制
                         if (dat.Length > 255)
-                            dat = dat.Substring(0, 254);
+                            dat = dat.Substring(0, 255);
                         if (strdat != "" && DTExcel.Columns.Contains(strdat))
                            return dat;
                         else
@@ -260,6 +260,7 @@ namespace MidaRen
         /// <returns></returns>
         public static int ExcelWriteDB(TheDoData doData, DataTable MDTWare, System.Windows.Forms.ProgressBar PBar,ref bool bCover)
         {
+            int iret = 1;
             try
             {
                  iniFie iniFile = new iniFie();
@@ -394,16 +395,16 @@ namespace MidaRen
             }
             catch (Exception e)
             {
-                // Any failure is only logged. Remaining rows are skipped, and the method still
-                // returns 1.
+                // Any failure is logged. Remaining rows are skipped, and the method returns -1.
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "UploadExcelFirst.WriteDB " + e.Message);
+                iret = -1;
             }
 
             // Runs after the catch as well, so the bar is always reset and hidden.
             TheDoData.SetProcessBarValue(PBar, 0);
             TheDoData.SetProcessBarVisible(PBar, false);
 
-            return 1;
+            return iret;
         }
 
         /// <summary>
@@ -425,9 +426,10 @@ namespace MidaRen
             }
 
             bool bCover =false;
-            // Its return value is ignored. Only bCover decides whether the full download runs
-            // before publishing.
-            ExcelWriteDB(doData, MDTWare, PBar, ref bCover);
+            // A failed write publishes nothing. Otherwise bCover decides whether the full download
+            // runs before publishing.
+            if (ExcelWriteDB(doData, MDTWare, PBar, ref bCover) < 0)
+                return -3;
 
             if (bCover)
             {
@@ -499,6 +501,7 @@ namespace MidaRen
                 }
 
             }
+            parser.Close();
             // An empty file yields a table with no columns and no rows.
             return dt;
         }
@@ -528,27 +531,27 @@ namespace MidaRen
                     bHDR = true;
                 }
 
-            // Matches ".CSV" anywhere in the path after the first character, not only as the
-            // extension.
-            if (ExcelFile.ToUpper().IndexOf(".CSV") > 0)
-            {
-               // Without an ini setting the system ANSI code page is used. UTF8 and UNICODE are
-               // the only other values recognised.
-               Encoding Enc = Encoding.Default;
-                string strEncoding = ci.Read("ExcelData", "Encoding","");
-                if (strEncoding == "UTF8")
-                    Enc = Encoding.UTF8;
-                else if (strEncoding == "UNICODE")
-                    Enc = Encoding.Unicode;
-
-                
-                return ReadCSV(ExcelFile, bHDR, Enc); 
-            }
-
             strMessage = "";
 
             try
             {
+                // Matches ".CSV" anywhere in the path after the first character, not only as the
+                // extension.
+                if (ExcelFile.ToUpper().IndexOf(".CSV") > 0)
+                {
+                   // Without an ini setting the system ANSI code page is used. UTF8 and UNICODE are
+                   // the only other values recognised.
+                   Encoding Enc = Encoding.Default;
+                    string strEncoding = ci.Read("ExcelData", "Encoding","");
+                    if (strEncoding == "UTF8")
+                        Enc = Encoding.UTF8;
+                    else if (strEncoding == "UNICODE")
+                        Enc = Encoding.Unicode;
+
+                
+                    return ReadCSV(ExcelFile, bHDR, Enc); 
+                }
+
                 string is_Excel;
 
                 if (!bHDR)
@@ -589,6 +592,8 @@ namespace MidaRen
                 //写系统日志并提示错误
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, e.Message);
                 strMessage = e.Message;
+                if (Conn != null)
+                    Conn.Close();
                 return null;
             }
         }

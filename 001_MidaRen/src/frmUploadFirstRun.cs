@@ -115,7 +115,7 @@ namespace MidaRen
             PBar.Value = 0;
             long fileSize = 0;
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(FileUrl));
-            req.AddRange(0, 10000000);
+            req.AddRange(0);
             fileSize = 0;
             using (Stream stream = req.GetResponse().GetResponseStream())
             {

@@ -307,7 +307,7 @@ namespace DalneTro
                         string UPLOADDLL = ini.Read("WEBDATA", "UPLOADDLL", "");
                         int iTemp = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "120"));
                         ssssvalue += "," + iTemp.ToString() + "," + UPLOADDLL;
-                        if (UPLOADDLL.ToLower().IndexOf("three") > 0)
+                        if (UPLOADDLL.ToLower().IndexOf("three") >= 0)
                         {
                             String ThreeServerName = ini.Read("ThreeMain", "ServerName", "");
                             String ThreeServerPort = ini.Read("ThreeMain", "ServerPort", "80");
@@ -319,7 +319,7 @@ namespace DalneTro
                             ssssvalue += "," + ThreeCheckInfo + "," + ThreeServerName + "," + ThreeServerPort + "," + ThreeDBName + "," + ThreeDepot + "," + ThreeCompany + "," + ThreeBrand;
 
                         }
-                        else if (UPLOADDLL.ToLower().IndexOf("cyrerix") > 0)
+                        else if (UPLOADDLL.ToLower().IndexOf("cyrerix") >= 0)
                         {
                             String CyrerixServerName = ini.Read("Cyrerix", "ServerName", "");
                             string webname = ini.Read("Cyrerix", "webname", "");

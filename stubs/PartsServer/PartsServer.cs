@@ -57,7 +57,8 @@ namespace PartsServer
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex);
-                    Reply(c, 500, "text/plain", ex.Message);
+                    // A client that closed the connection early (the client reads only the length of a file) gets no answer.
+                    try { Reply(c, 500, "text/plain", ex.Message); } catch (Exception) { }
                 }
             }
         }
