@@ -218,8 +218,7 @@ namespace MidaRen
                     return 0;
                 }
 
-                DataRec.softversion_down sd = new DataRec.softversion_down();
-                sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
+                DataRec.softversion_down sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
                 if (iDebug > 0)
                 {
                     Comm.WriteFile(Application.StartupPath + "\\exception.log", true,
@@ -311,8 +310,7 @@ namespace MidaRen
                 return 0;
             }
 
-            DataRec.softversion_down sd = new DataRec.softversion_down();
-            sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
+            DataRec.softversion_down sd = JSONHelper.Deserialize<DataRec.softversion_down>(jsonString);
             if (sd.error == 0)
             {
                 for (int i = 0; i < sd.data.Count; i++)
@@ -480,8 +478,7 @@ namespace MidaRen
                 return -1;
             }
 
-            DataRec.message_down sd = new DataRec.message_down();
-            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
+            DataRec.message_down sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             newest_time = "";
             
             if (sd.code == 0)
@@ -722,8 +719,7 @@ namespace MidaRen
                 return -11;
             }
 
-            DataRec.message_down sd = new DataRec.message_down();
-            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
+            DataRec.message_down sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             if (sd.code == 0)
             {
                 MyDataControl.MyUpdateCommand UpdateCmd = new MyDataControl.MyUpdateCommand(DBCThread);
@@ -764,8 +760,7 @@ namespace MidaRen
                 return -21;
             }
 
-            DataRec.message_down sd = new DataRec.message_down();
-            sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
+            DataRec.message_down sd = JSONHelper.Deserialize<DataRec.message_down>(jsonString);
             if (sd.code != 0)
             {
                 Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "code=" + sd.code.ToString() + " message=" + sd.message);
@@ -838,7 +833,7 @@ namespace MidaRen
                 waredata.ware_unit = MyDataControl.GetFieldValue(t, ii, "ware_unit");
                 waredata.ware_code = MyDataControl.GetFieldValue(t, ii, "ware_code");
                 waredata.car_desc = MyDataControl.GetFieldValue(t, ii, "car_desc");
-                waredata.virtual_stock = Comm.StrToInt(MyDataControl.GetFieldValue(t, ii, "virtual_stock")); ;
+                waredata.virtual_stock = Comm.StrToInt(MyDataControl.GetFieldValue(t, ii, "virtual_stock"));
                 if (bUploadPrice)
                 {
                     waredata.quote_price = Comm.StrToDouble(MyDataControl.GetFieldValue(t, ii, "quote_price"));
@@ -912,10 +907,10 @@ namespace MidaRen
                     MessageBox.Show("调用接口失败！-1", "信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
-                DllBase A_DB = new DllBase();
-                A_DB.DBC = new DBConnect( DBDrivers.Access);
-                A_DB.DBC.Database = DBC.Database;
-                object[] parameters = new object[] { A_DB };
+                DllBase dllB = new DllBase();
+                dllB.DBC = new DBConnect( DBDrivers.Access);
+                dllB.DBC.Database = DBC.Database;
+                object[] parameters = new object[] { dllB };
                 mInfo.Invoke(obj, parameters);
             }
             else

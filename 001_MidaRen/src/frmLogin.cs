@@ -96,7 +96,7 @@ namespace MidaRen
             }
             catch (Exception ex)
             {
-                ApiPub.Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GetCPUID:" + ex.Message.ToString());
+                ApiPub.Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GetCPUID:" + ex.Message);
             }
 
             return CPUID + "|" + HardDiskID;
@@ -150,7 +150,7 @@ namespace MidaRen
                         string ls_strDataCatalog = ini.Read("DATABASE", "Database", "");
                         string ls_sSourceUser = ini.Read("DATABASE", "User", "");
                         string ls_sSourcePass = ini.Read("DATABASE", "Password", "");
-                        string ls_Value12 = ApiPub.EncryptAndDecrypt.DecryptDES(ls_sSourcePass, DbPasswordDesKey);
+                        string sPlainPass = ApiPub.EncryptAndDecrypt.DecryptDES(ls_sSourcePass, DbPasswordDesKey);
                         string ls_SSQLSource = ini.Read("DATABASE", "DATABASESOURCE", "");
 
                         strVersion = strVersion + "," + nSecond + "," + ls_DataBaseSource + "," + ls_strSourceValue + ",," + ls_strDataCatalog + "," + ls_sSourceUser + "," + ls_sSourcePass + "," + ls_SSQLSource;
@@ -189,10 +189,10 @@ namespace MidaRen
                             {
                                 string strSourceValue1 = ini.Read("Cyrerix", "Server", "");            //数据库地址
                                 string sDatabase1 = ini.Read("Cyrerix", "Database", "");             //DataBase名
-                                string sTableName1 = ini.Read("Cyrerix", "User", "");             //数据库用户
+                                string sSourceUser = ini.Read("Cyrerix", "User", "");             //数据库用户
                                 string sSourcePass = ini.Read("Cyrerix", "Password", "");         //数据库访问密码
 
-                                string ls_Value12 = ApiPub.EncryptAndDecrypt.DecryptDES(sSourcePass, DbPasswordDesKey);
+                                string sPlainPass = ApiPub.EncryptAndDecrypt.DecryptDES(sSourcePass, DbPasswordDesKey);
 
                                 string ls_depid = ini.Read("Cyrerix", "depid", "");
                                 string sCheckDep = ini.Read("Cyrerix", "checkdep", "");
@@ -201,7 +201,7 @@ namespace MidaRen
                                 string sCodeField = ini.Read("Cyrerix", "ware_code", "oemcode");
 
                                 strVersion = strVersion + "," + nSecond + ",SQLServer," + strSourceValue1 + ",," +
-                                    sDatabase1 + "," + sTableName1 + "," + sSourcePass +
+                                    sDatabase1 + "," + sSourceUser + "," + sSourcePass +
                                     "," + ls_depid + "," + sCheckDep + "," + sVersion + "," + sPriceField + "," + sCodeField;
                             }
                         }
@@ -209,14 +209,14 @@ namespace MidaRen
                         {
                             string sServer = ini.Read("hynet", "Server", "");
                             string sDatabase = ini.Read("hynet", "Database", "");
-                            string sTableName = ini.Read("hynet", "User", "");
+                            string sUser = ini.Read("hynet", "User", "");
                             string sPass = ini.Read("hynet", "Password", "");
                             string spath = ini.Read("hynet", "Path", "");
 
-                            string ls_Value12 = ApiPub.EncryptAndDecrypt.DecryptDES(sPass, DbPasswordDesKey);
+                            string sPlainPass = ApiPub.EncryptAndDecrypt.DecryptDES(sPass, DbPasswordDesKey);
 
                             strVersion = strVersion + "," + nSecond + ",SQLServer," + sServer + ",," +
-                                sDatabase + "," + sTableName + "," + sPass + "," + spath;
+                                sDatabase + "," + sUser + "," + sPass + "," + spath;
                         }
                     }
                     
@@ -252,8 +252,7 @@ namespace MidaRen
                 }
                 
                 if (frmMain.p_iDebug > 0) { ApiPub.Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GoLogin 4"); }
-                login_down ld = new login_down();
-                ld = JSONHelper.Deserialize<login_down>(res);
+                login_down ld = JSONHelper.Deserialize<login_down>(res);
 
                 if (Comm.ToString(ld.code) == "0")
                 {
@@ -293,8 +292,8 @@ namespace MidaRen
             }
             catch (Exception ex)
             {
-                Comm.WriteFile(Application.StartupPath + "\\exception.log", true, ex.Message.ToString());
-                ReturnMessage = "登录失败！"+ ex.Message.ToString();
+                Comm.WriteFile(Application.StartupPath + "\\exception.log", true, ex.Message);
+                ReturnMessage = "登录失败！"+ ex.Message;
                 return -3;
             }
         }
@@ -419,8 +418,8 @@ namespace MidaRen
             }
             if (chkRemberPass.Checked || chkAutoLogin.Checked)
             {
-                string sv1 = ini.Read("WEBDATA", "PASS", "");
-                txtPass.Text = ApiPub.EncryptAndDecrypt.DecryptDES(sv1, LoginDesKey);
+                string sSavedPass = ini.Read("WEBDATA", "PASS", "");
+                txtPass.Text = ApiPub.EncryptAndDecrypt.DecryptDES(sSavedPass, LoginDesKey);
                 if (chkAutoLogin.Checked && !fmMain.bLogin)
                 {
                     btnLogin_Click(null, null);
@@ -446,7 +445,7 @@ namespace MidaRen
                 Controls = { chrome1 }
             };
             chrome1.Dock = DockStyle.Fill;
-            form.WebBrowser_Popo = chrome1;
+            form.WebBrowser_Popup = chrome1;
             form.ShowDialog();
         }
 

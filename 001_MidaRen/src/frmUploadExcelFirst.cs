@@ -300,7 +300,7 @@ namespace MidaRen
                
                     if (bHaveSupplier_Code)
                     {
-                        supplier_code = Wellevo_GetValue(MDTWare, i, WellevoData, "supplier_code"); ;
+                        supplier_code = Wellevo_GetValue(MDTWare, i, WellevoData, "supplier_code");
                         if (supplier_code == "")
                             continue;
                         if (supplier_code.Length > 50)
@@ -436,9 +436,7 @@ namespace MidaRen
                 TheDoData.DownAll(doData.WebUrl,doData.hpsign);
             }
 
-            int iret = TheDoData.UploadWareFromData(PBar,doData.WebUrl, null, doData.DBCThread, doData.Token, doData.company_id, true);
-
-            return iret;
+            return TheDoData.UploadWareFromData(PBar,doData.WebUrl, null, doData.DBCThread, doData.Token, doData.company_id, true);
         }
 
         public static DataTable ReadCSV(string fileName,bool bHDR,Encoding Enc)
@@ -448,12 +446,12 @@ namespace MidaRen
             TextFieldParser parser = new TextFieldParser(fileName, Enc);
             //指定分隔符
             parser.SetDelimiters(",");//逗号分隔
-            bool rowIndex = true;
+            bool bFirstRow = true;
             int colNum = 0;
             while (!parser.EndOfData)
             {
                 string[] fieldStr = parser.ReadFields();
-                if (rowIndex)
+                if (bFirstRow)
                 {
                     //匹配头信息 表头或F1,F2,F3...
                     if (!bHDR)
@@ -470,7 +468,7 @@ namespace MidaRen
                         for (int i = 0; i < colNum; i++)
                         {
                             if (fieldStr.Length > i)
-                                dr[i] = fieldStr[i].ToString();
+                                dr[i] = fieldStr[i];
                         }
                         dt.Rows.Add(dr);
                         
@@ -485,7 +483,7 @@ namespace MidaRen
                             dt.Columns.Add(fieldStr[i]);
                         }
                     }
-                    rowIndex = false;
+                    bFirstRow = false;
                 }
                 else
                 {
@@ -495,7 +493,7 @@ namespace MidaRen
                     for (int i = 0; i < colNum; i++)
                     {
                         if (fieldStr.Length > i)
-                            dr[i] = fieldStr[i].ToString();
+                            dr[i] = fieldStr[i];
                     }
                     dt.Rows.Add(dr);
                 }
@@ -580,11 +578,11 @@ namespace MidaRen
                 OleDbDataAdapter oda_Excel = new OleDbDataAdapter(is_SQL, is_Excel);
                 ids_Excel = new DataSet();
                 oda_Excel.Fill(ids_Excel, "table1");
-                DataTable IDs = ids_Excel.Tables["table1"];
+                DataTable dtExcel = ids_Excel.Tables["table1"];
 
                 //关闭Connection对象
                 CloseExcelConn();
-                return IDs;
+                return dtExcel;
 
             }
             catch (System.Exception e)
@@ -679,8 +677,7 @@ namespace MidaRen
                     // The combo box is laid over the mapping cell, because the grid itself is
                     // read-only.
                     Rectangle rect = dgv_FieldRelation.GetCellDisplayRectangle(dgv_FieldRelation.CurrentCell.ColumnIndex, dgv_FieldRelation.CurrentCell.RowIndex, false);
-                    string CellText = dgv_FieldRelation.CurrentCell.Value.ToString();
-                    cmb_Temp.Text = CellText;
+                    cmb_Temp.Text = dgv_FieldRelation.CurrentCell.Value.ToString();
                     cmb_Temp.Left = rect.Left;
                     cmb_Temp.Top = rect.Top;
                     cmb_Temp.Width = rect.Width;
@@ -791,7 +788,7 @@ namespace MidaRen
             string iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
             ci.ls_iniFileFullPath = iniFileFullPath;
 
-            ci.Write("ExcelData", "ExcelFile", this.txtExcelFile.Text.ToString());
+            ci.Write("ExcelData", "ExcelFile", this.txtExcelFile.Text);
         }
 
         private void dgv_Excel_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)

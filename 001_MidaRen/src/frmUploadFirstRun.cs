@@ -80,7 +80,7 @@ namespace MidaRen
                 }
             }
             catch (Exception ex) {
-                MessageBox.Show("获取文件长度失败！" + ex.Message.ToString(), "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("获取文件长度失败！" + ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 fileSize = 0;
             }
             finally
@@ -122,13 +122,13 @@ namespace MidaRen
                 using (FileStream fs = File.Create(DownFileName))
                 {
                     byte[] b = new byte[1024*100];  
-                    int intOffSet = 1;
-                    while (intOffSet > 0)
+                    int intRead = 1;
+                    while (intRead > 0)
                     {
-                        intOffSet = stream.Read(b, 0, 1024*10);
-                        fs.Write(b, 0, intOffSet);
-                        PBar.Value = Math.Min(PBar.Maximum, PBar.Value + intOffSet);
-                        fileSize += intOffSet;
+                        intRead = stream.Read(b, 0, 1024*10);
+                        fs.Write(b, 0, intRead);
+                        PBar.Value = Math.Min(PBar.Maximum, PBar.Value + intRead);
+                        fileSize += intRead;
                     }
                 }
             }
@@ -152,14 +152,13 @@ namespace MidaRen
             DataTable dtSoftWare = new DataTable();
             dtSoftWare.Columns.Add(new DataColumn("name"));
             dtSoftWare.Columns.Add(new DataColumn("url"));
-            string msg = HTTP.Post(this.DoData.WebUrl + "index/client/versionlist?type=" + s_type + "&name="+ SoftName, 30, "", true, "utf-8", out errmsg);
-            if (msg == "" || errmsg != "") {
-                Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "jsonString=" + msg + "\r\n" + errmsg);
+            string jsonString = HTTP.Post(this.DoData.WebUrl + "index/client/versionlist?type=" + s_type + "&name="+ SoftName, 30, "", true, "utf-8", out errmsg);
+            if (jsonString == "" || errmsg != "") {
+                Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "jsonString=" + jsonString + "\r\n" + errmsg);
                 MessageBox.Show("连接失败，请关闭重新设置。" + errmsg, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            softversion_down sv = new softversion_down();
-            sv = JSONHelper.Deserialize<softversion_down>(msg);
+            softversion_down sv = JSONHelper.Deserialize<softversion_down>(jsonString);
             if (sv.error == 0) {
                 for (int i = 0; i < sv.data.Count; i++) {
                     if (sv.data[i].status != "-1") {

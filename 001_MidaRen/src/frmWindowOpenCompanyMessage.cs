@@ -8,7 +8,7 @@ namespace MidaRen
     /// </summary>
     public class frmWindowOpenCompanyMessage : Form
     {
-        public ChromiumWebBrowser WebBrowser_Popo;
+        public ChromiumWebBrowser WebBrowser_Popup;
 
         public frmWindowOpenCompanyMessage(object sender)
         {
