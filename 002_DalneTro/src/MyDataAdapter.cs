@@ -35,8 +35,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
             else if (DBConn.OdbcDbConn != null)
@@ -47,8 +46,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
             else
@@ -59,8 +57,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
         }
@@ -134,8 +131,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
             else if (DBConn.OdbcDbConn != null)
@@ -147,8 +143,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
             else
@@ -160,8 +155,7 @@ namespace DalneTro
                 }
                 catch (System.Exception ex)
                 {
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
             }
             return MyRS;

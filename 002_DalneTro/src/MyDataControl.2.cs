@@ -178,9 +178,9 @@ namespace DalneTro
                         for (int cc = 0; cc < OdbcDbCmd.Parameters.Count; cc++)
                         {
                             if (OdbcDbCmd.Parameters[cc].Value == null || OdbcDbCmd.Parameters[cc].Value == System.DBNull.Value)
-                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName.ToString() + "=null\r\n";
+                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName + "=null\r\n";
                             else
-                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName.ToString() + "=" + OdbcDbCmd.Parameters[cc].Value.ToString() + "\r\n";
+                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName + "=" + OdbcDbCmd.Parameters[cc].Value.ToString() + "\r\n";
                         }
                     }
                     else
@@ -195,8 +195,7 @@ namespace DalneTro
                         }
                     }
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, ex.ToString() + "\r\n" + errPa);
-                    Exception err = new Exception(ex.ToString());
-                    throw (err);
+                    throw new Exception(ex.ToString());
                 }
                 return i;
             }
@@ -224,15 +223,15 @@ namespace DalneTro
         {
             DBC = DBConn;
         }
-        public static MyDataTable GetRecordSet(DBConnect DBC, string szOleDb)
+        public static MyDataTable GetRecordSet(DBConnect DBC, string szSql)
         {
-            return GetRecordSet(DBC, szOleDb, "");
+            return GetRecordSet(DBC, szSql, "");
         }
         /// <summary>
         /// When EditTable is empty, the result is stored as "theTable", while MyEditTableName stays
         /// empty.
         /// </summary>
-        public static MyDataTable GetRecordSet(DBConnect DBC, string szOleDb, string EditTable)
+        public static MyDataTable GetRecordSet(DBConnect DBC, string szSql, string EditTable)
         {
             string szTableName;
             System.Data.DataSet DS;
@@ -255,16 +254,15 @@ namespace DalneTro
                     System.Data.SqlClient.SqlDataAdapter SqlDA;
                     SqlDA = new System.Data.SqlClient.SqlDataAdapter("", DBC.GetSqlConnection());
                     DS = new DataSet();
-                    SqlDA.SelectCommand.CommandText = szOleDb;
-                    reTable.SelectCommandText = szOleDb;
+                    SqlDA.SelectCommand.CommandText = szSql;
+                    reTable.SelectCommandText = szSql;
                     SqlDA.Fill(DS, szTableName);
                     reTable.Data = DS.Tables[szTableName];
                 }
                 catch (System.Exception ex)
                 {
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "Sql:" + ex.ToString());
-                    System.Exception err = new System.Exception(ex.ToString());
-                    throw (err);
+                    throw new System.Exception(ex.ToString());
                 }
             }
             else if (DBC.OdbcDbConn != null)
@@ -278,10 +276,10 @@ namespace DalneTro
                     // FoxPro rows are copied by hand through a reader into a schema-only table.
                     if (DBC.DBDriver == DBDrivers.FoxPro)
                     {
-                        System.Data.Odbc.OdbcCommand myOdbcCommand = new System.Data.Odbc.OdbcCommand(szOleDb, DBC.GetOdbcConnection());
+                        System.Data.Odbc.OdbcCommand myOdbcCommand = new System.Data.Odbc.OdbcCommand(szSql, DBC.GetOdbcConnection());
                         System.Data.Odbc.OdbcDataReader theReader = myOdbcCommand.ExecuteReader();
                         System.Data.DataTable dataTable = new System.Data.DataTable();
-                        System.Data.Odbc.OdbcDataAdapter myOdbcDataAdapter = new System.Data.Odbc.OdbcDataAdapter(szOleDb, DBC.GetOdbcConnection());
+                        System.Data.Odbc.OdbcDataAdapter myOdbcDataAdapter = new System.Data.Odbc.OdbcDataAdapter(szSql, DBC.GetOdbcConnection());
                         myOdbcDataAdapter.FillSchema(dataTable, SchemaType.Mapped);
                         while (theReader.Read())
                         {
@@ -303,8 +301,8 @@ namespace DalneTro
                     else
                     {
                         DS = new DataSet();
-                        System.Data.Odbc.OdbcDataAdapter OdbcDa = new System.Data.Odbc.OdbcDataAdapter(szOleDb, DBC.GetOdbcConnection());
-                        OdbcDa.SelectCommand.CommandText = szOleDb;
+                        System.Data.Odbc.OdbcDataAdapter OdbcDa = new System.Data.Odbc.OdbcDataAdapter(szSql, DBC.GetOdbcConnection());
+                        OdbcDa.SelectCommand.CommandText = szSql;
                         OdbcDa.Fill(DS, szTableName);
                         reTable.Data = DS.Tables[szTableName];
                     }
@@ -313,8 +311,7 @@ namespace DalneTro
                 catch (System.Exception ex)
                 {
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "ODBC:" + ex.ToString());
-                    System.Exception err = new System.Exception(ex.ToString());
-                    throw (err);
+                    throw new System.Exception(ex.ToString());
                 }
             }
             else
@@ -328,15 +325,14 @@ namespace DalneTro
                     System.Data.OleDb.OleDbDataAdapter OleDa;
                     OleDa = new System.Data.OleDb.OleDbDataAdapter("", DBC.GetOleConnection());
                     DS = new DataSet();
-                    OleDa.SelectCommand.CommandText = szOleDb;
+                    OleDa.SelectCommand.CommandText = szSql;
                     OleDa.Fill(DS, szTableName);
                     reTable.Data = DS.Tables[szTableName];
                 }
                 catch (System.Exception ex)
                 {
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "OLE:" + ex.ToString());
-                    System.Exception err = new System.Exception(ex.ToString());
-                    throw (err);
+                    throw new System.Exception(ex.ToString());
                 }
             }
             return reTable;
@@ -355,9 +351,9 @@ namespace DalneTro
             {
                 // Reading the Original version throws for Added rows, which have none, so this is
                 // used only for Modified and Deleted rows.
-                return (((MDT.Data.Rows[iDataRow][FieldName, DataRowVersion.Original])));
+                return MDT.Data.Rows[iDataRow][FieldName, DataRowVersion.Original];
             }
-            return (null);
+            return null;
         }
         /// <summary>
         /// 当前数据集的值
@@ -370,9 +366,9 @@ namespace DalneTro
             {
                 // Reads the current version, which throws for Deleted rows. A column name that is
                 // missing makes Columns[...] null and throws.
-                return (((MDT.Data.Rows[iDataRow][System.Convert.ToInt32( MDT.Data.Columns[FieldName].Ordinal)])));
+                return MDT.Data.Rows[iDataRow][MDT.Data.Columns[FieldName].Ordinal];
             }
-                return (null);
+            return null;
         }
         /// <summary>
         /// 当前数据集的值
@@ -385,9 +381,9 @@ namespace DalneTro
             // ToString.
             if (iDataRow < MDT.Data.Rows.Count)
             {
-                return (((MDT.Data.Rows[iDataRow][System.Convert.ToInt32(MDT.Data.Columns[FieldName].Ordinal)]).ToString()));
+                return MDT.Data.Rows[iDataRow][MDT.Data.Columns[FieldName].Ordinal].ToString();
             }
-            return ("");
+            return "";
         }
         #endregion
     }

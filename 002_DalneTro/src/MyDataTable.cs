@@ -247,13 +247,13 @@ namespace DalneTro
                 Data.Rows[0].EndEdit();
             }
             int RetRows = 0;
-            DataColumnCollection aaCol = null;
+            DataColumnCollection UpdateColumn = null;
             // The key and column list are read from the database once per call and reused for
             // every row.
-            System.Data.DataColumn[] PrimaryKey = GetPrimaryKey(MyEditTableName, ref aaCol);
-            string InsertSql = GetInsertSql(MyEditTableName, PrimaryKey, aaCol);
-            string UpdateSql = GetUpdateSql(MyEditTableName, PrimaryKey, aaCol);
-            string DeleteSql = GetDeleteSql(MyEditTableName, PrimaryKey, aaCol);
+            System.Data.DataColumn[] PrimaryKey = GetPrimaryKey(MyEditTableName, ref UpdateColumn);
+            string InsertSql = GetInsertSql(MyEditTableName, PrimaryKey, UpdateColumn);
+            string UpdateSql = GetUpdateSql(MyEditTableName, PrimaryKey, UpdateColumn);
+            string DeleteSql = GetDeleteSql(MyEditTableName, PrimaryKey, UpdateColumn);
             // Walks from the last row to the first. AcceptChanges on a deleted row removes it from
             // Rows, and going backwards keeps the lower indexes valid.
             for (int i = Data.Rows.Count - 1; i >= 0; i--)
@@ -264,19 +264,19 @@ namespace DalneTro
                     if (Data.Rows[i].RowState == DataRowState.Added)
                     {
                         DBC.MyUpdateCom.SetCommandText(InsertSql);
-                        SetInsertValue(DBC.MyUpdateCom, aaCol, i);
+                        SetInsertValue(DBC.MyUpdateCom, UpdateColumn, i);
                         thisRows = DBC.MyUpdateCom.Update();
                     }
                     else if (Data.Rows[i].RowState == DataRowState.Deleted)
                     {
                         DBC.MyUpdateCom.SetCommandText(DeleteSql);
-                        SetDeleteValue(DBC.MyUpdateCom, PrimaryKey, aaCol, i);
+                        SetDeleteValue(DBC.MyUpdateCom, PrimaryKey, UpdateColumn, i);
                         thisRows = DBC.MyUpdateCom.Update();
                     }
                     else if (Data.Rows[i].RowState == DataRowState.Modified)
                     {
                         DBC.MyUpdateCom.SetCommandText(UpdateSql);
-                        SetUpdateValue(DBC.MyUpdateCom, PrimaryKey, aaCol, i);
+                        SetUpdateValue(DBC.MyUpdateCom, PrimaryKey, UpdateColumn, i);
                         thisRows = DBC.MyUpdateCom.Update();
                     }
                     // Runs even when the statement affected 0 rows, so a row that matched nothing

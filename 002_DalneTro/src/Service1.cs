@@ -152,9 +152,9 @@ namespace DalneTro
                         bConnectDB = true;
                     }
 
-                    string strInfor1 = "";
-                    iHttpReturn = DoData.GoLogin(ref strInfor1);
-                    Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "登录 " + strInfor1  + iHttpReturn);
+                    string strInfor = "";
+                    iHttpReturn = DoData.GoLogin(ref strInfor);
+                    Comm.WriteFile(Comm.GetThisPath() + "\\" + "ExceptionService.log", true, "登录 " + strInfor  + iHttpReturn);
                 
                     iMin = 1;
                 }

@@ -72,21 +72,21 @@ namespace DalneTro
             iniFie ini = new iniFie();
             ini.ls_iniFileFullPath = IniFile;
             int iDebug = Comm.StrToInt(ini.Read("WEBDATA", "DEBUG", "0"));
-            string sPATH = ini.Read("WEBDATA", "UPLOADWARE", "");
+            string UPLOADWARE = ini.Read("WEBDATA", "UPLOADWARE", "");
             SoftType = ini.Read("WEBDATA", "softtype", "");
-            if (sPATH != "2" && sPATH != "3")
+            if (UPLOADWARE != "2" && UPLOADWARE != "3")
                 return -99;
-            if (sPATH == "3")
+            if (UPLOADWARE == "3")
                 return 3;
 
             if (ini.Read("WEBDATA", "UPLOADWARE_ERR", "") != "")
                 ini.Write("WEBDATA", "UPLOADWARE_ERR", "");
 
-            string sDRIVER = ini.Read("DATABASE", "Database", "");
+            string sDatabase = ini.Read("DATABASE", "Database", "");
             string TheDriver = ini.Read("DATABASE", "Driver", "");
-            if (sDRIVER != "" || TheDriver != "")
+            if (sDatabase != "" || TheDriver != "")
             {
-                WriteDebug(iDebug, "Database=" + sDRIVER);
+                WriteDebug(iDebug, "Database=" + sDatabase);
                 if (DBCSoft == null)
                 {
                     if (TheDriver == "FOXPRO")
@@ -108,7 +108,7 @@ namespace DalneTro
                 sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "KEY_HERE");
 
                 DBCSoft.Server = sServer;
-                DBCSoft.Database = sDRIVER;
+                DBCSoft.Database = sDatabase;
                 DBCSoft.User = sUser;
                 DBCSoft.Password = sPassword;
             }
@@ -130,10 +130,10 @@ namespace DalneTro
 
                 if (DBCSoft.DBDriver == DBDrivers.SQLServer)
                 {
-                    sDRIVER = DBCSoft.Database;
-                    if (sDRIVER.IndexOf(",") > 0)
+                    sDatabase = DBCSoft.Database;
+                    if (sDatabase.IndexOf(",") > 0)
                     {
-                        string[] s = sDRIVER.Split(',');
+                        string[] s = sDatabase.Split(',');
                         for (int i = 0; i < s.Length; i++)
                         {
                             DBCSoft.Database = s[i];
@@ -236,7 +236,7 @@ namespace DalneTro
             }
             catch (Exception eee)
             {
-                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, eee.Message.ToString());
+                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, eee.Message);
             }
             return InfoMessage + "|" + CPUID;
         }
@@ -273,22 +273,22 @@ namespace DalneTro
                 {
                     WebUrl = sValue;
                 }
-                string ssssvalue = ini.Read("WEBDATA", "SoftVersion", "");
+                string sSoftVersion = ini.Read("WEBDATA", "SoftVersion", "");
                 string username, userpassword;
                 username = ini.Read("WEBDATA", "USER", "");
                 userpassword = ini.Read("WEBDATA", "SERVICEPASS", "");
                 userpassword = EncryptAndDecrypt.DecryptDES(userpassword, "<PW_KEY>");
-                if (ssssvalue != "")
+                if (sSoftVersion != "")
                 {
 
                     String UPLOADWARE = ini.Read("WEBDATA", "UPLOADWARE", "");
                     String UploadPrice = ini.Read("WEBDATA", "UploadPrice", "");
-                    ssssvalue += "," + UPLOADWARE + "," + UploadPrice;
+                    sSoftVersion += "," + UPLOADWARE + "," + UploadPrice;
                     if (UPLOADWARE == "2")
                     {
 
-                        int iTemp = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "5"));
-                        if (iTemp < 1) iTemp = 1;
+                        int iInterval = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "5"));
+                        if (iInterval < 1) iInterval = 1;
                         string sDRIVER = ini.Read("DATABASE", "Driver", "");
                         var sServer = ini.Read("DATABASE", "Server", "");
                         var sDatabase = ini.Read("DATABASE", "Database", "");
@@ -296,8 +296,8 @@ namespace DalneTro
                         var sPassword = ini.Read("DATABASE", "Password", "");
                         sPassword = EncryptAndDecrypt.DecryptDES(sPassword, "KEY_HERE");
 
-                        string ss = ini.Read("DATABASE", "DATABASESOURCE", "");
-                        ssssvalue += "," + iTemp.ToString() + "," + sDRIVER + "," + sServer + ",," + sDatabase + "," + sUser + "," + sPassword + "," + ss;
+                        string sDatabaseSource = ini.Read("DATABASE", "DATABASESOURCE", "");
+                        sSoftVersion += "," + iInterval.ToString() + "," + sDRIVER + "," + sServer + ",," + sDatabase + "," + sUser + "," + sPassword + "," + sDatabaseSource;
 
                     }
                     else if (UPLOADWARE == "3")
@@ -305,8 +305,8 @@ namespace DalneTro
 
 
                         string UPLOADDLL = ini.Read("WEBDATA", "UPLOADDLL", "");
-                        int iTemp = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "120"));
-                        ssssvalue += "," + iTemp.ToString() + "," + UPLOADDLL;
+                        int iInterval = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "120"));
+                        sSoftVersion += "," + iInterval.ToString() + "," + UPLOADDLL;
                         if (UPLOADDLL.ToLower().IndexOf("three") >= 0)
                         {
                             String ThreeServerName = ini.Read("ThreeMain", "ServerName", "");
@@ -316,7 +316,7 @@ namespace DalneTro
                             String ThreeDepot = ini.Read("ThreeMain", "Depot", "");
                             String ThreeCompany = ini.Read("ThreeMain", "Company", "1");
                             String ThreeBrand = ini.Read("ThreeMain", "Brand", "");
-                            ssssvalue += "," + ThreeCheckInfo + "," + ThreeServerName + "," + ThreeServerPort + "," + ThreeDBName + "," + ThreeDepot + "," + ThreeCompany + "," + ThreeBrand;
+                            sSoftVersion += "," + ThreeCheckInfo + "," + ThreeServerName + "," + ThreeServerPort + "," + ThreeDBName + "," + ThreeDepot + "," + ThreeCompany + "," + ThreeBrand;
 
                         }
                         else if (UPLOADDLL.ToLower().IndexOf("cyrerix") >= 0)
@@ -327,7 +327,7 @@ namespace DalneTro
                             string apppwd = ini.Read("Cyrerix", "apppwd", "");
                             if (webname != "")
                             {
-                                ssssvalue += "," + CyrerixServerName + "," + webname + "," + appkey + "," + apppwd;
+                                sSoftVersion += "," + CyrerixServerName + "," + webname + "," + appkey + "," + apppwd;
                             }
                             else
                             {
@@ -341,7 +341,7 @@ namespace DalneTro
                                 string CyrerixVersion = ini.Read("Cyrerix", "version", "");
                                 string quote_price = ini.Read("Cyrerix", "quote_price", "lowprice");
                                 string ware_code = ini.Read("Cyrerix", "ware_code", "oemcode");
-                                ssssvalue += "," + iTemp.ToString() + ",SQLServer," + CyrerixServer + ",," + CyrerixDatabase + "," + CyrerixUser + "," + CyrerixPassword + "," + Doyordepid + "," + Doyorcheckdep + "," + CyrerixVersion + "," + quote_price + "," + ware_code;
+                                sSoftVersion += "," + iInterval.ToString() + ",SQLServer," + CyrerixServer + ",," + CyrerixDatabase + "," + CyrerixUser + "," + CyrerixPassword + "," + Doyordepid + "," + Doyorcheckdep + "," + CyrerixVersion + "," + quote_price + "," + ware_code;
                             }
                         }
                         else if (UPLOADDLL.ToLower().IndexOf("hynet") > 0)
@@ -352,14 +352,14 @@ namespace DalneTro
                             String HynetPassword = ini.Read("hynet", "Password", "");
                             String HynetPath = ini.Read("hynet", "Path", "");
                             HynetPassword = EncryptAndDecrypt.DecryptDES(HynetPassword, "KEY_HERE");
-                            ssssvalue += "," + iTemp.ToString() + ",SQLServer," + HynetServer + ",," + HynetDatabase + "," + HynetUser + "," + HynetPassword + "," + HynetPath;
+                            sSoftVersion += "," + iInterval.ToString() + ",SQLServer," + HynetServer + ",," + HynetDatabase + "," + HynetUser + "," + HynetPassword + "," + HynetPath;
                         }
                     }
                     String sDATAMATCH = ini.Read("WEBDATA", "DATAMATCH", "");
                     String sDATAWHERE = ini.Read("WEBDATA", "DATAWHERE", "");
                     if (sDATAMATCH != "" || sDATAWHERE != "")
                     {
-                        ssssvalue += "," + sDATAMATCH + "," + sDATAWHERE;
+                        sSoftVersion += "," + sDATAMATCH + "," + sDATAWHERE;
                     }
                 }
 
@@ -378,7 +378,7 @@ namespace DalneTro
                 lj.user = username;
                 lj.computer = computer;
                 lj.version = version;
-                lj.softversion = ssssvalue;   //parm 
+                lj.softversion = sSoftVersion;   //parm 
 
                 companyname = username;
                 String Json = JSONHelper.Serialize(lj);
@@ -392,8 +392,7 @@ namespace DalneTro
                     return -12;
                 }
 
-                DataRec.login_down ljj = new DataRec.login_down();
-                ljj = JSONHelper.Deserialize<DataRec.login_down>(loginString);
+                DataRec.login_down ljj = JSONHelper.Deserialize<DataRec.login_down>(loginString);
                 if (Comm.ToString(ljj.code) == "0")
                 {
                     password = userpassword;
@@ -420,14 +419,14 @@ namespace DalneTro
             }
             catch (Exception ee)
             {
-                ReturnMessage = "登录失败！" + ee.Message.ToString(); ;
+                ReturnMessage = "登录失败！" + ee.Message;
                 return -3;
             }
         }
-        public static void WriteDebug(int iDebug, String Conntent)
+        public static void WriteDebug(int iDebug, String Content)
         {
             if (iDebug > 0)
-                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, Conntent);
+                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, Content);
         }
 
         public int UploadData(int iMin)
@@ -449,16 +448,16 @@ namespace DalneTro
                 if (UploadOnTime != "" && UploadOnTime.Length == 5)
                 {
                     int iHour = Comm.StrToInt(UploadOnTime.Substring(0, 2));
-                    int iMin2 = Comm.StrToInt(UploadOnTime.Substring(3, 2));
-                    if (UploadOnTime.Substring(2, 1) == ":" && iHour < 24 & iHour >= 0 & iMin2 < 60 & iMin2 >= 0)
+                    int iMinute = Comm.StrToInt(UploadOnTime.Substring(3, 2));
+                    if (UploadOnTime.Substring(2, 1) == ":" && iHour < 24 & iHour >= 0 & iMinute < 60 & iMinute >= 0)
                     {
                         iErrStep = 1;
-                        if (String.Compare(UploadOnTime, DateTime.Now.ToString("HH:mm").ToString()) != 0) return 0;
+                        if (String.Compare(UploadOnTime, DateTime.Now.ToString("HH:mm")) != 0) return 0;
                         if (UploadTime.Length > 10)
                         {
-                            if (DateTime.Now.ToString("yyyy-MM-dd").ToString() == UploadTime.Substring(0, 10)) return 0;
+                            if (DateTime.Now.ToString("yyyy-MM-dd") == UploadTime.Substring(0, 10)) return 0;
                         }
-                        ini.Write("WEBDATA", "UploadTime", DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString());
+                        ini.Write("WEBDATA", "UploadTime", DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss"));
                     }
                 }
 
@@ -475,7 +474,7 @@ namespace DalneTro
                     int Interval = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "120"));
                     if (Interval < 15) Interval = 15;
                     DateTime currtime = DateTime.Now.AddMinutes(0 - Interval);
-                    String sFrom = currtime.ToString("yyyy-MM-dd").ToString() + " " + currtime.ToString("HH:mm:ss").ToString();
+                    String sFrom = currtime.ToString("yyyy-MM-dd") + " " + currtime.ToString("HH:mm:ss");
                     if (UploadTime.Length > 10)
                         if (sFrom.Substring(0, 10) != UploadTime.Substring(0, 10)) UploadTime = "";
                     WriteDebug(iDebug, "Interval=" + Interval.ToString() + " UploadTime=" + UploadTime);
@@ -490,15 +489,15 @@ namespace DalneTro
                         sDllClassName = sDllClassName.Replace(".dll", "service.dll");
                     }
                     WriteDebug(iDebug, "Dll=" + sDllClassName);
-                    System.Reflection.MethodInfo RunMethod1 = Comm.GetDllMethod(sDllClassName, "GetWebDataService", ref dllObject);
-                    if (RunMethod1 == null)
+                    System.Reflection.MethodInfo RunMethod = Comm.GetDllMethod(sDllClassName, "GetWebDataService", ref dllObject);
+                    if (RunMethod == null)
                     {
                         Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "GetDllMethod:调用接口失败！");
                         return -1;
                     }
                     if (!DBCWellevoData.Opened) DBCWellevoData.Open();
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始获取上传数据");
-                    RecordNo = Comm.StrToInt(RunMethod1.Invoke(dllObject, new object[] { DBCWellevoData }).ToString());
+                    RecordNo = Comm.StrToInt(RunMethod.Invoke(dllObject, new object[] { DBCWellevoData }).ToString());
 
                 }
                 else if (UPLOADWARE == "2")
@@ -506,15 +505,15 @@ namespace DalneTro
                     int Interval = Comm.StrToInt(ini.Read("WEBDATA", "UploadInterval", "30"));
                     if (Interval < 15) Interval = 15;
                     DateTime currtime = DateTime.Now.AddMinutes(0 - Interval);
-                    String sFrom = currtime.ToString("yyyy-MM-dd").ToString() + " " + currtime.ToString("HH:mm:ss").ToString();
+                    String sFrom = currtime.ToString("yyyy-MM-dd") + " " + currtime.ToString("HH:mm:ss");
                     WriteDebug(iDebug, "Interval=" + Interval.ToString() + " UploadTime=" + UploadTime);
                     if (UploadTime != "")
                         if (String.Compare(sFrom, UploadTime) < 0)
                             return 0;
 
                     object dllObject = null;
-                    System.Reflection.MethodInfo RunMethod2 = Comm.GetDllMethod("yDataService.dll", "GetWebDataService", ref dllObject);
-                    if (RunMethod2 == null)
+                    System.Reflection.MethodInfo RunMethod = Comm.GetDllMethod("yDataService.dll", "GetWebDataService", ref dllObject);
+                    if (RunMethod == null)
                     {
                         Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "ThreadWareUploadStock:GetDllMethod:调用接口失败！");
                         return -1;
@@ -523,27 +522,27 @@ namespace DalneTro
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始获取上传数据");
                     if (DBCSoft.DBDriver == DBDrivers.SQLServer)
                     {
-                        string sDRIVER = ini.Read("DATABASE", "Database", "");
-                        if (sDRIVER.IndexOf(",") > 0)
+                        string sDatabase = ini.Read("DATABASE", "Database", "");
+                        if (sDatabase.IndexOf(",") > 0)
                         {
-                            string[] s = sDRIVER.Split(',');
+                            string[] s = sDatabase.Split(',');
                             for (int i = 0; i < s.Length; i++)
                             {
                                 DBCSoft.Database = s[i];
                                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始获取数据" + s[i]);
                                 DBCSoft.Open();
-                                RecordNo = (int)RunMethod2.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, DBCSoft.Database });
+                                RecordNo = (int)RunMethod.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, DBCSoft.Database });
                                 DBCSoft.Close();
                             }
                         }
                         else
                         {
-                            RecordNo = (int)RunMethod2.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, "" });
+                            RecordNo = (int)RunMethod.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, "" });
                         }
                     }
                     else
                     {
-                        RecordNo = (int)RunMethod2.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, "" });
+                        RecordNo = (int)RunMethod.Invoke(dllObject, new object[] { companyname, DBCWellevoData, DBCSoft, "" });
                     }
                     if (DBCSoft.Opened) DBCSoft.Close();
 
@@ -558,7 +557,7 @@ namespace DalneTro
                 WriteDebug(iDebug, "UploadWareFromData hpsign=" + hpsign);
                 RecordNo = UploadWareFromData(WebUrl, DBCWellevoData, Token, company_id, bUploadPrice, iDebug);
 
-                ini.Write("WEBDATA", "UploadTime", DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString());
+                ini.Write("WEBDATA", "UploadTime", DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss"));
                 if (RecordNo < 0)
                 {
                     ini.Write("WEBDATA", "UploadCount", "0");
@@ -588,14 +587,13 @@ namespace DalneTro
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "msg=" + ErrorMessage);
                 return -12;
             }
-            DataRec.message_down ma = new DataRec.message_down();
-            ma = JSONHelper.Deserialize<DataRec.message_down>(UploadString);
+            DataRec.message_down ma = JSONHelper.Deserialize<DataRec.message_down>(UploadString);
             LocalIDS = LocalIDS.Remove(LocalIDS.Length - 1, 1);
             WriteDebug(iDebug, "upload code=" + ma.code.ToString() + " LocalIDS=" + LocalIDS);
             if (ma.code == 0)
             {
                 MyDataControl.MyUpdateCommand TheMCU = new MyDataControl.MyUpdateCommand(DBCThread);
-                String NowDateTime = DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString();
+                String NowDateTime = DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss");
                 TheMCU.SetCommandText("update a_ware_supplier set upload_virtual_stock=virtual_stock,edited=0,uptime='" + NowDateTime + "' where local_id in (" + LocalIDS + ")");
                 TheMCU.Update();
             }
@@ -829,8 +827,7 @@ namespace DalneTro
                 if (sJson != "" && ReturnMessage == "")
                 {
                     WriteDebug(iDebug, "Check update ");
-                    DataRec.softversion_down ml = new DataRec.softversion_down();
-                    ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
+                    DataRec.softversion_down ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
                     if (ml.error == 0)
                     {
                         for (int i = 0; i < ml.data.Count; i++)
@@ -947,8 +944,7 @@ namespace DalneTro
             }
             int needUpdate = 0;
             bool bFileExists = false;
-            DataRec.softversion_down ml = new DataRec.softversion_down();
-            ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
+            DataRec.softversion_down ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
             if (ml.error == 0)
             {
                 String aFile = "";
@@ -1233,8 +1229,7 @@ namespace DalneTro
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "jsonString=" + sJson + "\r\n" + ReturnMessage);
                 return (-1);
             }
-            DataRec.softversion_down ml = new DataRec.softversion_down();
-            ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
+            DataRec.softversion_down ml = JSONHelper.Deserialize<DataRec.softversion_down>(sJson);
             if (ml.error == 0)
             {
                 String aFile = "";
