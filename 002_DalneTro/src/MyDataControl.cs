@@ -1,437 +1,390 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data;
-using System.Data.Odbc;
-using System.Data.OleDb;
 using System.Data.SqlClient;
-using System.Runtime.Serialization.Json;
-using Microsoft.Win32;
+using System.Data.OleDb;
+using System.Data.Odbc;
 using ApiPub;
 
 namespace DalneTro
 {
     /// <summary>
-    /// Wraps a single database connection. Open fills only one of SqlDbConn, OleDbConn or
-    /// OdbcDbConn, chosen by DBDriver and the form of Server.
+    /// Static helpers for reading record sets and field values, plus the per-statement command
+    /// wrapper MyUpdateCommand.
     /// </summary>
-    public class DBConnect
+    public class MyDataControl
     {
-        public DBDrivers DBDriver;
-        public bool Opened = false;
-        public string Server = "";
-        public string Database = "";
-        public string User = "";
-        public string Password = "";
-        private string DBConnection = "";
-        public SqlConnection SqlDbConn;
-        public OleDbConnection OleDbConn;
-        public OdbcConnection OdbcDbConn;
         /// <summary>
-        /// 用于执行更新操作
+        /// Holds one command at a time. SetCommandText must run before any parameter is added, and
+        /// Update disposes the command afterwards.
         /// </summary>
-        public MyDataControl.MyUpdateCommand MyUpdateCom;
-
-        public DBConnect(DBDrivers iDBDriver)
+        public class MyUpdateCommand
         {
-            DBDriver = iDBDriver;
-        }
-
-        public OdbcConnection GetOdbcConnection()
-        {
-            return OdbcDbConn;
-        }
-
-        public SqlConnection GetSqlConnection()
-        {
-            return SqlDbConn;
-        }
-
-        public OleDbConnection GetOleConnection()
-        {
-            return OleDbConn;
-        }
-
-        /// <summary>
-        /// String.Replace throws on an empty search string, so an empty password returns the text
-        /// unmasked. Every occurrence of the password text is masked, even where it appears in
-        /// another value.
-        /// </summary>
-        private string GetLogConnection()
-        {
-            if (string.IsNullOrEmpty(Password) || DBConnection == null)
+            private System.Data.SqlClient.SqlCommand SqlDbCmd;
+            private System.Data.OleDb.OleDbCommand OleDbCmd;
+            public System.Data.Odbc.OdbcCommand OdbcDbCmd;
+            private DBConnect DBC;
+            public MyUpdateCommand(DBConnect DBConn)
             {
-                return DBConnection;
+                DBC = DBConn;
+                if (DBC.SqlDbConn != null) { }
+                else if (DBC.OdbcDbConn != null) { }
+                else { }
             }
-            return DBConnection.Replace(Password, "******");
-        }
-
-        /// <summary>
-        /// Check Opened for success. Most branches log a failure and still return true, but the
-        /// Access DSN, MySQL and Sybase branches rethrow it.
-        /// </summary>
-        public bool Open()
-        {
-            if (DBDriver == DBDrivers.SQLServer)
+            /// <summary>
+            /// 设置语句
+            /// </summary>
+            /// <param name="CmdText"></param>
+            public void SetCommandText(string CmdText)
             {
-                // The loopback address goes through OLE DB with Windows authentication. User and
-                // Password are ignored, and no data source is named.
-                if (Server == "127.0.0.1")
+                if (DBC.SqlDbConn != null)
+                    SqlDbCmd = new SqlCommand(CmdText, DBC.GetSqlConnection());
+                else if (DBC.OdbcDbConn != null)
+                    OdbcDbCmd = new System.Data.Odbc.OdbcCommand(CmdText, DBC.GetOdbcConnection());
+                else
+                    OleDbCmd = new OleDbCommand(CmdText, DBC.GetOleConnection());
+            }
+            /// <summary>
+            /// Pastes a quoted literal into ODBC text, doubling single quotes. Other providers
+            /// ignore it.
+            /// </summary>
+            public void ReplaceParam(string ParameterName, string value)
+            { 
+                 if (OdbcDbCmd != null)
                 {
-                    DBConnection = "Provider=SQLOLEDB;Integrated Security=SSPI;Persist Security Info=False;"
-                        + "Initial Catalog=" + Database;
-                    try
-                    {
-                        OleDbConn = new OleDbConnection(DBConnection);
-                        OleDbConn.Open();
-                        Opened = true;
-                    }
-                    catch (Exception e)
-                    {
-                        Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                                + GetLogConnection());
-                    }
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName, "'" + (value ?? "").Replace("'", "''") + "'");
                 }
-                else if (Server.IndexOf(".") == 0)
+            }
+            /// <summary>
+            /// 增加参数
+            /// </summary>
+            /// <param name="ParameterName"></param>
+            /// <param name="value"></param>
+            /// <param name="DataType"></param>
+            public void Add(string ParameterName, object value, string DataType)
+            {
+                if (SqlDbCmd != null)
                 {
-                    if (User == "")
+                    SqlDbCmd.Parameters.Add(new System.Data.SqlClient.SqlParameter(ParameterName, value));
+                }
+                else if (OdbcDbCmd != null)
+                {
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ",", "?,");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ")", "?)");
+                    if (DataType == "text")
                     {
-                        DBConnection = "Driver={SQL Server};Server=" + Server + ";Database=" + Database + ";Trusted_Connection=yes;";
+                        var OdbcPa = new System.Data.Odbc.OdbcParameter(ParameterName, System.Data.Odbc.OdbcType.Text);
+                        OdbcPa.Value = value;
+                        OdbcDbCmd.Parameters.Add(OdbcPa);
                     }
                     else
                     {
-                        DBConnection = "Driver={SQL Server};Server=" + Server + ";Database=" + Database + ";uid=" + User + ";pwd=" + Password
-                            + ";pooling=false";
-                    }
-                    try
-                    {
-                        OdbcDbConn = new System.Data.Odbc.OdbcConnection(DBConnection);
-                        OdbcDbConn.Open();
-                        Opened = true;
-                    }
-                    catch (Exception e)
-                    {
-                        Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                                + GetLogConnection());
+                        OdbcDbCmd.Parameters.AddWithValue("?", Comm.ToString(value));
                     }
                 }
                 else
                 {
-                    //SQL Server
-                    if (Server == "" || Server.IndexOf(@"\") == 0)
+                    OleDbCmd.Parameters.Add(new System.Data.OleDb.OleDbParameter(ParameterName, value));
+                }
+            }
+            /// <summary>
+            /// This follows the same placeholder rewriting rules as MyDataAdapter.AddParam, so
+            /// calls must come in the order the placeholders appear.
+            /// </summary>
+            public void AddParam(string ParameterName, object value)
+            {
+                if (SqlDbCmd != null)
+                {
+                    if (value == null)
+                        SqlDbCmd.Parameters.AddWithValue(ParameterName, System.DBNull.Value);
+                    else
+                        SqlDbCmd.Parameters.AddWithValue(ParameterName, value);
+                    return;
+                }
+                if (OdbcDbCmd != null)
+                {
+                    // A name given without its marker stands for ":name" in the text.
+                    if (ParameterName[0] != '@' && ParameterName[0] != ':')
+                        ParameterName = ":" + ParameterName;
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ",", "?,");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ")", "?)");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + " ", "? ");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\r", "?\r");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\n", "?\n");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\t", "?\t");
+                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ";", "?;");
+                    // A parameter name longer than the command text makes Substring throw.
+                    if (OdbcDbCmd.CommandText.Substring(OdbcDbCmd.CommandText.Length - ParameterName.Length) == ParameterName)
                     {
-                        // && binds tighter than ||. Integrated security is used when User is
-                        // blank, or when it is "sa" with an empty password.
-                        if (User == "" || (User == "sa")
-                            && Password == "")
+                        OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Remove(OdbcDbCmd.CommandText.Length - ParameterName.Length) + "?";
+                    }
+                    if (value == null)
+                        OdbcDbCmd.Parameters.AddWithValue("?", System.DBNull.Value);
+                    else
+                        OdbcDbCmd.Parameters.AddWithValue("?", value);
+                    return;
+                }
+                if (value == null)
+                    OleDbCmd.Parameters.AddWithValue(ParameterName, System.DBNull.Value);
+                else
+                    OleDbCmd.Parameters.AddWithValue(ParameterName, value);
+            }
+
+            /// <summary>
+            /// Runs the command and disposes it on success. On failure it logs the SQL text and the
+            /// parameter values, then throws a new exception that holds only the original's text.
+            /// </summary>
+            public int Update()
+            {
+                int i = 0;
+                string errPa = "";
+                try
+                {
+                    if (SqlDbCmd != null)
+                    {
+                        i = SqlDbCmd.ExecuteNonQuery();
+                        SqlDbCmd.Dispose();
+                    }
+                    else if (OdbcDbCmd != null)
+                    {
+                        i = OdbcDbCmd.ExecuteNonQuery();
+                        OdbcDbCmd.Dispose();
+                    }
+                    else
+                    {
+                        i = OleDbCmd.ExecuteNonQuery();
+                        OleDbCmd.Dispose();
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    if (SqlDbCmd != null)
+                    {
+                        errPa = SqlDbCmd.CommandText + "\r\n";
+                        for (int cc = 0; cc < SqlDbCmd.Parameters.Count; cc++)
                         {
-                            DBConnection = "Data Source=." + Server + ";Initial Catalog=" + Database
-                                    + ";Integrated Security=True";
+                            // A SQL Server value that is null is listed by its index rather than
+                            // its name.
+                            if (SqlDbCmd.Parameters[cc].Value == null)
+                                errPa = errPa + cc.ToString() + "=null\r\n";
+                            else
+                                errPa = errPa + SqlDbCmd.Parameters[cc].ParameterName + "=" + (SqlDbCmd.Parameters[cc].Value == null ? "null" : SqlDbCmd.Parameters[cc].Value.ToString()) + "\r\n";
                         }
-                        else
+                    }
+                    else if (OdbcDbCmd != null)
+                    {
+                        errPa = OdbcDbCmd.CommandText + "\r\n";
+                        for (int cc = 0; cc < OdbcDbCmd.Parameters.Count; cc++)
                         {
-                            DBConnection = "Server=." + Server + ";database=" + Database + ";uid=" + User + ";pwd=" + Password
-                                + ";pooling=false";
+                            if (OdbcDbCmd.Parameters[cc].Value == null || OdbcDbCmd.Parameters[cc].Value == System.DBNull.Value)
+                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName + "=null\r\n";
+                            else
+                                errPa = errPa + OdbcDbCmd.Parameters[cc].ParameterName + "=" + OdbcDbCmd.Parameters[cc].Value.ToString() + "\r\n";
                         }
                     }
                     else
                     {
-                        DBConnection = "Server=" + Server + ";database=" + Database + ";uid=" + User + ";pwd=" + Password
-                            + ";pooling=false";
+                        errPa = OleDbCmd.CommandText + "\r\n";
+                        for (int cc = 0; cc < OleDbCmd.Parameters.Count; cc++)
+                        {
+                            if (OleDbCmd.Parameters[cc].Value == null)
+                                errPa = errPa + OleDbCmd.Parameters[cc].ParameterName + "=null\r\n";
+                            else
+                                errPa = errPa + OleDbCmd.Parameters[cc].ParameterName + "=" + OleDbCmd.Parameters[cc].Value.ToString() + "\r\n";
+                        }
                     }
-                    try
-                    {
-                        SqlDbConn = new SqlConnection(DBConnection);
-                        SqlDbConn.Open();
-                        Opened = true;
-                    }
-                    catch (Exception e)
-                    {
-                        Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                                + GetLogConnection());
-                    }
+                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, ex.ToString() + "\r\n" + errPa);
+                    throw new Exception(ex.ToString());
                 }
+                return i;
             }
-            else if (DBDriver == DBDrivers.InterBase)
+            public void Dispose()
             {
-                if ((Server == "" && Database.IndexOf("127.0.0.1:") >= 0) || Server == "INT")
+                if (SqlDbCmd != null)
                 {
-                    DBConnection = "Driver={Data Direct ODBC for InterBase};DB=" + Database + ";UID=" + User + ";PWD=" + Password;
+                    SqlDbCmd.Dispose();
+                }
+                else if (OdbcDbCmd != null)
+                {
+                    OdbcDbCmd.Dispose();
                 }
                 else
                 {
-                    // Server and Database are joined by a colon, e.g. "db1" and "C:\d\x.fdb" give
-                    // "db1:C:\d\x.fdb".
-                    DBConnection = "Driver={Firebird/InterBase(r) driver};Client=fbclient.dll;DBNAME="
-                        + (Server != "" ? Server + ":" : "") + Database + ";UID=" + User + ";PWD=" + Password;
-                }
-                OdbcDbConn = new OdbcConnection(DBConnection);
-                try
-                {
-                    OdbcDbConn.Open();
-                    Opened = true;
-                }
-                catch (System.Exception e)
-                {
-                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                            + GetLogConnection());
+                    OleDbCmd.Dispose();
                 }
             }
-            else if (DBDriver == DBDrivers.FoxPro)
-            {
-                // No credentials are sent. SourceDB is the only caller-supplied part.
-                DBConnection = "PWD=;SourceType=DBF;UID=;Collate=Machine;Deleted=Yes;BackgroundFetch=Yes;Exclusive=No;charset=utf8;Driver=Microsoft Visual FoxPro Driver;Null=Yes;SourceDB=" + Database;
-                OdbcDbConn = new OdbcConnection(DBConnection);
-                try
-                {
-                    OdbcDbConn.Open();
-                    Opened = true;
-                }
-                catch (Exception e)
-                {
-                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                            + GetLogConnection());
-                }
-            }
-            else if (DBDriver == DBDrivers.Access)
-            {
-                // An empty Server means Database is a Jet file path. Otherwise Server is taken as
-                // an ODBC DSN name.
-                if (Server == "")
-                {
-                    DBConnection = "Provider=Microsoft.Jet.OleDb.4.0; Data Source="
-                        + Database + ";jet oledb:database password=" + Password + ";";
-                    OleDbConn = new OleDbConnection(DBConnection);
-                    try
-                    {
-                        OleDbConn.Open();
-                        Opened = true;
-                    }
-                    catch (Exception e)
-                    {
-                        Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, e.ToString() + "\r\n"
-                                + GetLogConnection());
-                    }
-                }
-                else
-                {
-                    DBConnection = "dsn=" + Server + ";UID=wellevo;PWD=" + Password + ";";
-                    try
-                    {
-                        OdbcDbConn = new OdbcConnection(DBConnection);
-                        OdbcDbConn.Open();
-                        Opened = true;
-                    }
-                    catch (Exception e)
-                    {
-                        throw new System.Exception(e.ToString());
-                    }
-                }
-            }
-            else if (DBDriver == DBDrivers.MySQL)
-            {
-                // 实测MySQL Odbc驱动驱动列表里有下面的驱动名
-                // 驱动名直接引用驱动列表里的值，如果改为用','代替空格或其它字符，连接会失败
-                //MySQL Connector/ODBC 5.1
-                //MySQL ODBC 5.1 Driver
-                //MySQL ODBC 5.3 Unicode Driver
-                //MySQL ODBC 5.3 ANSI Driver
-                //MySQL ODBC 8.0 Unicode Driver
-                DBConnection = "Driver={MySQL ODBC 8.0 Unicode Driver};Server=" + Server
-                    + ";Database=" + Database
-                    + ";User=" + User + "; Password=" + Password + ";Option=3;";
-                try
-                {
-                    OdbcDbConn = new OdbcConnection(DBConnection);
-                    OdbcDbConn.Open();
-                    Opened = true;
-                }
-                catch (Exception e)
-                {
-                    throw new System.Exception(e.ToString());
-                }
-            }
-            else if (DBDriver == DBDrivers.Sybase)
-            {
-                DBConnection = "DSN=" + Server + ";Database=" + Database + ";UID=" + User + "; PWD=" + Password
-                    + ";Charset=UTF8;";
-                try
-                {
-                    OdbcDbConn = new OdbcConnection(DBConnection);
-                    OdbcDbConn.Open();
-                    Opened = true;
-                }
-                catch (Exception e)
-                {
-                    throw new System.Exception(DBConnection + "\r\n" + e.ToString());
-                }
-            }
-            else if (DBDriver == DBDrivers.POSTGRE || DBDriver == DBDrivers.dBase)
-            {
-                if (DBDriver == DBDrivers.POSTGRE)
-                    DBConnection = "Driver={PostgreSQL Unicode};Server=" + Server + ";Database=" + Database
-                        + ";Uid=" + User + ";Pwd=" + Password + ";";
-                else
-                    DBConnection = "Driver={Microsoft dBase Driver (*.dbf)};DriverID=277;Dbq=" + Database + ";";
-                try
-                {
-                    OdbcDbConn = new OdbcConnection(DBConnection);
-                    OdbcDbConn.Open();
-                    Opened = true;
-                }
-                catch (Exception e)
-                {
-                    throw new System.Exception(e.ToString());
-                }
-            }
-            // Created even when opening failed, so its presence does not mean the connection is
-            // usable.
-            MyUpdateCom = new MyDataControl.MyUpdateCommand(this);
-            return true;
         }
 
-        /// <summary>
-        /// Only the first non-null connection, in the order SQL, ODBC, OLE DB, is closed.
-        /// </summary>
-        public void Close()
+
+
+        private DBConnect DBC;
+        public MyDataControl(DBConnect DBConn)
         {
-            if (SqlDbConn != null)
+            DBC = DBConn;
+        }
+        public static MyDataTable GetRecordSet(DBConnect DBC, string szSql)
+        {
+            return GetRecordSet(DBC, szSql, "");
+        }
+        /// <summary>
+        /// When EditTable is empty, the result is stored as "theTable", while MyEditTableName stays
+        /// empty.
+        /// </summary>
+        public static MyDataTable GetRecordSet(DBConnect DBC, string szSql, string EditTable)
+        {
+            string szTableName;
+            System.Data.DataSet DS;
+            MyDataTable reTable = null;
+
+            if (EditTable == "")
+                szTableName = "theTable";
+            else
+                szTableName = EditTable;
+            reTable = new MyDataTable(EditTable);
+            reTable.DBC = DBC;
+            if (DBC.SqlDbConn != null)
             {
-                SqlDbConn.Close();
+                try
+                {
+                    if (!DBC.Opened)
+                    {
+                        DBC.Open();
+                    }
+                    System.Data.SqlClient.SqlDataAdapter SqlDA;
+                    SqlDA = new System.Data.SqlClient.SqlDataAdapter("", DBC.GetSqlConnection());
+                    DS = new DataSet();
+                    SqlDA.SelectCommand.CommandText = szSql;
+                    reTable.SelectCommandText = szSql;
+                    SqlDA.Fill(DS, szTableName);
+                    reTable.Data = DS.Tables[szTableName];
+                }
+                catch (System.Exception ex)
+                {
+                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "Sql:" + ex.ToString());
+                    throw new System.Exception(ex.ToString());
+                }
             }
-            else if (OdbcDbConn != null)
+            else if (DBC.OdbcDbConn != null)
             {
-                OdbcDbConn.Close();
+                try
+                {
+                    if (!DBC.Opened)
+                    {
+                        DBC.Open();
+                    }
+                    // FoxPro rows are copied by hand through a reader into a schema-only table.
+                    if (DBC.DBDriver == DBDrivers.FoxPro)
+                    {
+                        System.Data.Odbc.OdbcCommand myOdbcCommand = new System.Data.Odbc.OdbcCommand(szSql, DBC.GetOdbcConnection());
+                        System.Data.Odbc.OdbcDataReader theReader = myOdbcCommand.ExecuteReader();
+                        System.Data.DataTable dataTable = new System.Data.DataTable();
+                        System.Data.Odbc.OdbcDataAdapter myOdbcDataAdapter = new System.Data.Odbc.OdbcDataAdapter(szSql, DBC.GetOdbcConnection());
+                        myOdbcDataAdapter.FillSchema(dataTable, SchemaType.Mapped);
+                        while (theReader.Read())
+                        {
+                            DataRow dataRow = dataTable.NewRow();
+                            try
+                            {
+                                for (int i = 0; i < dataTable.Columns.Count; i++)
+                                {
+                                    dataRow[i] = theReader[i];
+                                }
+                            }
+                            catch (System.Exception) { continue; }
+                            dataTable.Rows.Add(dataRow);
+                        }
+                        theReader.Close();
+                        myOdbcCommand.Dispose();
+                        reTable.Data = dataTable;
+                    }
+                    else
+                    {
+                        DS = new DataSet();
+                        System.Data.Odbc.OdbcDataAdapter OdbcDa = new System.Data.Odbc.OdbcDataAdapter(szSql, DBC.GetOdbcConnection());
+                        OdbcDa.SelectCommand.CommandText = szSql;
+                        OdbcDa.Fill(DS, szTableName);
+                        reTable.Data = DS.Tables[szTableName];
+                    }
+
+                }
+                catch (System.Exception ex)
+                {
+                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "ODBC:" + ex.ToString());
+                    throw new System.Exception(ex.ToString());
+                }
             }
             else
             {
-                OleDbConn.Close();
-            }
-            Opened = false;
-        }
-
-        /// <summary>
-        /// Maps null to DBNull.Value for use as a command parameter value.
-        /// </summary>
-        public object GetNullValue(object value)
-        {
-            if (value != null)
-            {
-                return value;
-            }
-            return DBNull.Value;
-        }
-
-        /// <summary>
-        /// Only an OLE DB connection is searched. With a SQL or ODBC connection the result is
-        /// always false. Names must match exactly, including case.
-        /// </summary>
-        public bool ExistTable(string TableName)
-        {
-            if (SqlDbConn == null && OdbcDbConn == null)
-            {
-                OleDbConn.GetSchema();
-                foreach (DataRow row in OleDbConn.GetSchema("Tables").Rows)
+                try
                 {
-                    if (row["TABLE_NAME"].ToString() == TableName)
+                    if (!DBC.Opened)
                     {
-                        return true;
+                        DBC.Open();
                     }
+                    System.Data.OleDb.OleDbDataAdapter OleDa;
+                    OleDa = new System.Data.OleDb.OleDbDataAdapter("", DBC.GetOleConnection());
+                    DS = new DataSet();
+                    OleDa.SelectCommand.CommandText = szSql;
+                    OleDa.Fill(DS, szTableName);
+                    reTable.Data = DS.Tables[szTableName];
                 }
-            }
-            return false;
-        }
-    }
-
-    /// <summary>
-    /// Reads through SqlConnection only, so the DBConnect must have been opened by the SqlClient
-    /// branch.
-    /// </summary>
-    public class MyDataReader
-    {
-        protected DBConnect DBC;
-        private SqlCommand SqlCommand;
-        private SqlDataReader SqlReader;
-        public string SelectSql;
-        public int FieldCount;
-        private int PageSize = 0;
-        private int PageIndex = -1;
-
-        public MyDataReader(DBConnect inDBC)
-        {
-            DBC = inDBC;
-        }
-
-        public void ExecuteReader()
-        {
-            SqlCommand = DBC.GetSqlConnection().CreateCommand();
-            SqlCommand.CommandText = SelectSql;
-            SqlReader = SqlCommand.ExecuteReader();
-            FieldCount = SqlReader.FieldCount;
-        }
-
-        /// <summary>
-        /// Pages are 1-based. Page 3 with size 20 skips 40 rows, then Read yields up to 20. A page
-        /// index of 0 or less disables paging.
-        /// </summary>
-        public void ExecuteReader(int inPageIndex, int inPageSize)
-        {
-            SqlCommand = DBC.GetSqlConnection().CreateCommand();
-            SqlCommand.CommandText = SelectSql;
-            SqlReader = SqlCommand.ExecuteReader();
-            FieldCount = SqlReader.FieldCount;
-
-            PageIndex = inPageIndex - 1;
-            PageSize = inPageSize;
-            // Skipping happens client-side on the full result. A short result ends the loop early,
-            // and Read then returns false.
-            for (int i = PageIndex * PageSize; i > 0; i--)
-            {
-                if (!SqlReader.Read())
+                catch (System.Exception ex)
                 {
-                    break;
+                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "OLE:" + ex.ToString());
+                    throw new System.Exception(ex.ToString());
                 }
             }
+            return reTable;
         }
 
+        #region 数据集合函数
         /// <summary>
-        /// PageSize serves as the count of rows left in the page. Once it reaches zero, Read
-        /// returns false without touching the reader.
+        /// 原始数据集的值
         /// </summary>
-        public bool Read()
+        /// <param name="FieldName"></param> 字段名称
+        /// <returns></returns>
+        public static object GetOriginalFieldValue(MyDataTable MDT, int iDataRow, string FieldName)
         {
-            if (PageIndex >= 0)
+            // A row index past the end returns null. A negative index is not checked and throws.
+            if (iDataRow < MDT.Data.Rows.Count)
             {
-                if (PageSize == 0)
-                {
-                    return false;
-                }
-                PageSize--;
+                // Reading the Original version throws for Added rows, which have none, so this is
+                // used only for Modified and Deleted rows.
+                return MDT.Data.Rows[iDataRow][FieldName, DataRowVersion.Original];
             }
-            return SqlReader.Read();
+            return null;
         }
-
-        public object GetValue(string FieldName)
-        {
-            return SqlReader[FieldName];
-        }
-
-        public object GetValue(int i)
-        {
-            return SqlReader[i];
-        }
-
-        public object GetName(int index)
-        {
-            return SqlReader.GetName(index);
-        }
-
         /// <summary>
-        /// Cancel comes first so that Close does not read through the remaining unread rows.
+        /// 当前数据集的值
         /// </summary>
-        public void Close()
+        /// <param name="FieldName"></param> 字段名称
+        /// <returns></returns>
+        public static object GetObjFieldValue(MyDataTable MDT, int iDataRow, string FieldName)
         {
-            SqlCommand.Cancel();
-            SqlReader.Close();
+            if (iDataRow < MDT.Data.Rows.Count)
+            {
+                // Reads the current version, which throws for Deleted rows. A column name that is
+                // missing makes Columns[...] null and throws.
+                return MDT.Data.Rows[iDataRow][MDT.Data.Columns[FieldName].Ordinal];
+            }
+            return null;
         }
+        /// <summary>
+        /// 当前数据集的值
+        /// </summary>
+        /// <param name="FieldName"></param> 字段名称
+        /// <returns></returns>
+        public static string GetFieldValue(MyDataTable MDT, int iDataRow, string FieldName)
+        {
+            // Returns "" when the index is out of range. A DBNull value becomes "" through
+            // ToString.
+            if (iDataRow < MDT.Data.Rows.Count)
+            {
+                return MDT.Data.Rows[iDataRow][MDT.Data.Columns[FieldName].Ordinal].ToString();
+            }
+            return "";
+        }
+        #endregion
     }
-
 }
