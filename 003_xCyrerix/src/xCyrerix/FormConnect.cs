@@ -33,18 +33,18 @@ namespace xCyrerix
             //有版本号时密码是加密保存的
             if (ini.Read("Cyrerix", "version", "") != "")
             {
-                Value("Password").Text = EncryptAndDecrypt.DecryptDES(Value("Password").Text, "KEY_HERE");
+                TextBoxFor("Password").Text = EncryptAndDecrypt.DecryptDES(TextBoxFor("Password").Text, "KEY_HERE");
             }
         }
 
-        private TextBox Value(string Key)
+        private TextBox TextBoxFor(string Key)
         {
             return (TextBox)Controls["txt" + Key];
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            if (Value("webname").Text == "" && Value("Server").Text == "")
+            if (TextBoxFor("webname").Text == "" && TextBoxFor("Server").Text == "")
             {
                 MessageBox.Show("请输入网站账号或数据库服务器！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -55,9 +55,9 @@ namespace xCyrerix
             {
                 ini.Write("Cyrerix", CyrerixKeys[i, 0], txtValues[i].Text);
             }
-            if (Value("version").Text != "")
+            if (TextBoxFor("version").Text != "")
             {
-                ini.Write("Cyrerix", "Password", EncryptAndDecrypt.EncryptDES(Value("Password").Text, "KEY_HERE"));
+                ini.Write("Cyrerix", "Password", EncryptAndDecrypt.EncryptDES(TextBoxFor("Password").Text, "KEY_HERE"));
             }
             DialogResult = DialogResult.OK;
         }

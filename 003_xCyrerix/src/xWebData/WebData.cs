@@ -92,9 +92,9 @@ namespace xWebData
 
                 if (streamReceive != null)
                 {
-                    StreamReader myStreanReader = new StreamReader(streamReceive, System.Text.Encoding.GetEncoding("utf-8"));
-                    retString = myStreanReader.ReadToEnd();
-                    myStreanReader.Close();
+                    StreamReader myStreamReader = new StreamReader(streamReceive, System.Text.Encoding.GetEncoding("utf-8"));
+                    retString = myStreamReader.ReadToEnd();
+                    myStreamReader.Close();
                     streamReceive.Close();
 
                     req.Abort();
@@ -110,9 +110,7 @@ namespace xWebData
                     }
                     else
                     {
-                        Return_Data d = new WebData.Return_Data();
-                        d = ApiPub.JSONHelper.Deserialize<WebData.Return_Data>(retString);
-                        return d;
+                        return ApiPub.JSONHelper.Deserialize<WebData.Return_Data>(retString);
                     }
                 }
             }
@@ -280,8 +278,8 @@ namespace xWebData
             {
                 Password = EncryptAndDecrypt.DecryptDES(Password, "KEY_HERE");
             }
-            string strModTime = DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " +
-                                            DateTime.Now.ToString("HH:mm:ss").ToString();
+            string strModTime = DateTime.Now.ToString("yyyy-MM-dd") + " " +
+                                            DateTime.Now.ToString("HH:mm:ss");
             string[] depids = depid.Split(',');
             string[] checkdeps = checkdep.Split(',');
             int ret = 0;
@@ -330,7 +328,7 @@ namespace xWebData
             {
                 return GetDBData(DB, PBar);
             }
-            string strEndTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss").ToString();
+            string strEndTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             string strChangeTime = Ini.Read("Cyrerix", "changetime", "2000-01-01 01:01:01");
             string strType = Ini.Read("Cyrerix", "stocktype", "1");
             int Pageindex = 1;
@@ -420,7 +418,7 @@ namespace xWebData
                     dest.AddParam("car_desc", MyDataControl.GetFieldValue(tdest, i, "car_desc"));
                     dest.AddParam("brand", MyDataControl.GetFieldValue(tdest, i, "brand"));
                     dest.AddParam("quality", MyDataControl.GetFieldValue(tdest, i, "quality"));
-                    dest.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString());
+                    dest.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss"));
                     dest.AddParam("quote_price", MyDataControl.GetFieldValue(tdest, i, "quote_price"));
                     dest.AddParam("ware_unit", MyDataControl.GetFieldValue(tdest, i, "ware_unit"));
                     dest.AddParam("ware_code", MyDataControl.GetFieldValue(tdest, i, "ware_code"));
