@@ -91,10 +91,7 @@ namespace xWebData
                         return null;
                     }
 
-                    Return_Data G_Return_Data = new Return_Data();
-                    G_Return_Data = JSONHelper.Deserialize<Return_Data>(retString);
-                    
-                    return G_Return_Data;
+                    return JSONHelper.Deserialize<Return_Data>(retString);
                 }
                  
             }
@@ -117,40 +114,40 @@ namespace xWebData
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始取线上数据" + strModTime);
                 string strsql = "";
                 MyDataTable Rs;
-                string strSQLServer = "Server=" + Server + ";database=" + Database + ";uid=" + User + ";pwd=" + Password + ";pooling=false";
-                string strSeries = "";
+                string strConnection = "Server=" + Server + ";database=" + Database + ";uid=" + User + ";pwd=" + Password + ";pooling=false";
+                string strExecSql = "";
 
                 depid = (depid ?? "").Replace("'", "''");
                 checkdep = (checkdep ?? "").Replace("'", "''");
                 carseries = (carseries ?? "").Replace("'", "''");
 
                 if (Version == "2")
-                    strSeries = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0";
+                    strExecSql = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0";
                 else if (Version == "3")
-                    strSeries = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'',''";
+                    strExecSql = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'',''";
                 else if (Version == "4")
-                    strSeries = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','',''";
+                    strExecSql = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','',''";
                 else if(Version=="5")
-                    strSeries = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','','','','',''";
+                    strExecSql = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','','','','',''";
                 else if (Version == "6")
-                     strSeries = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','','','',''";
+                     strExecSql = "exec upfit_fittingsinfo '',0,'" + carseries + "','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,'','','','','','',''";
                 else
-                    strSeries = "exec upfit_fittingsinfo '',0,'','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,''";
+                    strExecSql = "exec upfit_fittingsinfo '',0,'','','','" + depid + "','','','','','','','',0,0,'','','" + checkdep + "','',0,0,''";
 
-                SqlDataAdapter sqlCmd = new SqlDataAdapter(strSeries, strSQLServer);
+                SqlDataAdapter sqlAdapter = new SqlDataAdapter(strExecSql, strConnection);
                 DataSet dataSet = new DataSet();
-                sqlCmd.Fill(dataSet, "data");
-                DataTable dataSetTablets = dataSet.Tables["data"];
+                sqlAdapter.Fill(dataSet, "data");
+                DataTable dt = dataSet.Tables["data"];
 
                 MyDataControl.MyUpdateCommand myCommand = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
 
                 string strLocalId = "";
                 int iEdited = 0;
-                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "获取" + dataSetTablets.Rows.Count.ToString() + "条");
-                for (int i = 0; i < dataSetTablets.Rows.Count; i++)
+                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "获取" + dt.Rows.Count.ToString() + "条");
+                for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     iEdited = 0;
-                    strLocalId = dataSetTablets.Rows[i]["pr"].ToString().Replace("'", "''");
+                    strLocalId = dt.Rows[i]["pr"].ToString().Replace("'", "''");
 
                     strsql = "select * from a_ware_supplier where local_id='" + strLocalId + "'";
 
@@ -158,7 +155,7 @@ namespace xWebData
 
                     if (Rs.Data.Rows.Count > 0)
                     {
-                        if (Comm.StrToDouble(dataSetTablets.Rows[i]["wareamount"].ToString()) != Comm.StrToDouble(MyDataControl.GetFieldValue(Rs, 0, "virtual_stock")))
+                        if (Comm.StrToDouble(dt.Rows[i]["wareamount"].ToString()) != Comm.StrToDouble(MyDataControl.GetFieldValue(Rs, 0, "virtual_stock")))
                         {
                             iEdited = 1;
                             strsql = "update a_ware_supplier set supplier_code=:supplier_code,ware_name=:ware_name,car_desc=:car_desc,brand=:brand,quality=:quality"
@@ -174,7 +171,7 @@ namespace xWebData
                     }
                     else //insert
                     {
-                        if (dataSetTablets.Rows[i]["wareamount"].ToString() != "0")
+                        if (dt.Rows[i]["wareamount"].ToString() != "0")
                             iEdited = 1;
 
                         strsql = "insert into a_ware_supplier(local_id,supplier_code,ware_name,car_desc,brand,quality,modtime,quote_price"
@@ -184,16 +181,16 @@ namespace xWebData
                     }
 
                     myCommand.SetCommandText(strsql);
-                    myCommand.AddParam("supplier_code", dataSetTablets.Rows[i]["fittingscoding"].ToString());
-                    myCommand.AddParam("ware_name", dataSetTablets.Rows[i]["fittingsname"].ToString());
-                    myCommand.AddParam("car_desc", dataSetTablets.Rows[i]["carmodel"].ToString());
+                    myCommand.AddParam("supplier_code", dt.Rows[i]["fittingscoding"].ToString());
+                    myCommand.AddParam("ware_name", dt.Rows[i]["fittingsname"].ToString());
+                    myCommand.AddParam("car_desc", dt.Rows[i]["carmodel"].ToString());
                     myCommand.AddParam("brand", "");
-                    myCommand.AddParam("quality", dataSetTablets.Rows[i]["producingarea"].ToString());
+                    myCommand.AddParam("quality", dt.Rows[i]["producingarea"].ToString());
                     myCommand.AddParam("modtime", strModTime);
-                    myCommand.AddParam("quote_price", dataSetTablets.Rows[i][quote_price].ToString());
-                    myCommand.AddParam("ware_unit", dataSetTablets.Rows[i]["unit"].ToString());
-                    myCommand.AddParam("ware_code", dataSetTablets.Rows[i][ware_code].ToString());
-                    myCommand.AddParam("virtual_stock", Comm.StrToDouble(dataSetTablets.Rows[i]["wareamount"].ToString()));
+                    myCommand.AddParam("quote_price", dt.Rows[i][quote_price].ToString());
+                    myCommand.AddParam("ware_unit", dt.Rows[i]["unit"].ToString());
+                    myCommand.AddParam("ware_code", dt.Rows[i][ware_code].ToString());
+                    myCommand.AddParam("virtual_stock", Comm.StrToDouble(dt.Rows[i]["wareamount"].ToString()));
                     myCommand.AddParam("edited", iEdited);
                     myCommand.Update();
                     iRetCount++;
@@ -211,31 +208,31 @@ namespace xWebData
         //取代理端线下数据，写 A_WARE_SUPPLIER
         private static int GetDBData(DBConnect DBCHuipartsData)
         {
-            iniFie G_iniFie = new iniFie();
+            iniFie ini = new iniFie();
             string strFileFullPath = Comm.GetThisPath() + "\\MidaRen.ini";
-            G_iniFie.ls_iniFileFullPath = strFileFullPath;
+            ini.ls_iniFileFullPath = strFileFullPath;
 
-            string strdepid = G_iniFie.Read("Cyrerix", "depid", "");
-            string strcheckdep = G_iniFie.Read("Cyrerix", "checkdep", "");
-            string strInputServer = G_iniFie.Read("Cyrerix", "Server", "");
+            string strdepid = ini.Read("Cyrerix", "depid", "");
+            string strcheckdep = ini.Read("Cyrerix", "checkdep", "");
+            string strInputServer = ini.Read("Cyrerix", "Server", "");
 
             if (strInputServer == "")
                 return 0;
-            string strInputDatabase = G_iniFie.Read("Cyrerix", "database", "");
-            string strInputUser = G_iniFie.Read("Cyrerix", "User", "");
+            string strInputDatabase = ini.Read("Cyrerix", "database", "");
+            string strInputUser = ini.Read("Cyrerix", "User", "");
 
-            string strInputPassword = G_iniFie.Read("Cyrerix", "Password", "");
-            string strInputVersion = G_iniFie.Read("Cyrerix", "version", "");
-            string strQuote_price = G_iniFie.Read("Cyrerix", "quote_price", "lowprice");
+            string strInputPassword = ini.Read("Cyrerix", "Password", "");
+            string strInputVersion = ini.Read("Cyrerix", "version", "");
+            string strQuote_price = ini.Read("Cyrerix", "quote_price", "lowprice");
 
-            string strWare_code = G_iniFie.Read("Cyrerix", "ware_code", "oemcode");
-            string strcarseries = G_iniFie.Read("Cyrerix", "carseries", "");
+            string strWare_code = ini.Read("Cyrerix", "ware_code", "oemcode");
+            string strcarseries = ini.Read("Cyrerix", "carseries", "");
 
 
             if (strInputVersion != "")
                 strInputPassword = EncryptAndDecrypt.DecryptDES(strInputPassword, "KEY_HERE");
 
-            string strModTime = DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString();
+            string strModTime = DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss");
             string[] arrdepid, arrcheckdep;
             arrdepid=strdepid.Split(',');
             arrcheckdep=strcheckdep.Split(',');
@@ -252,24 +249,24 @@ namespace xWebData
 
             MyDataControl.MyUpdateCommand myCommand = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
             myCommand.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1 where (modtime<>'" + strModTime + "' or modtime is null) and virtual_stock<>0");
-            int iEdited = myCommand.Update();
+            int iZeroed = myCommand.Update();
 
-            Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + iCount.ToString() + "条 不存在置零 " + iEdited.ToString() + " 条"+strModTime);
+            Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + iCount.ToString() + "条 不存在置零 " + iZeroed.ToString() + " 条"+strModTime);
             return iCount;
         }
 
         public static int GetWebDataService(DBConnect DBCHuipartsData)
         {
 
-            iniFie G_iniFie = new iniFie();
+            iniFie ini = new iniFie();
             string strFileFullPath = Comm.GetThisPath() + "\\MidaRen.ini";
-            G_iniFie.ls_iniFileFullPath = strFileFullPath;
-            int iDebug = Comm.StrToInt(G_iniFie.Read("WEBDATA", "DEBUG", "0"));
+            ini.ls_iniFileFullPath = strFileFullPath;
+            int iDebug = Comm.StrToInt(ini.Read("WEBDATA", "DEBUG", "0"));
 
 
-            string webname = G_iniFie.Read("Cyrerix", "webname", "");
-            string appkey = G_iniFie.Read("Cyrerix", "appkey", "");
-            string apppwd = G_iniFie.Read("Cyrerix", "apppwd", "");
+            string webname = ini.Read("Cyrerix", "webname", "");
+            string appkey = ini.Read("Cyrerix", "appkey", "");
+            string apppwd = ini.Read("Cyrerix", "apppwd", "");
             int ireccount = 0;
             if(iDebug>0)
             Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "webname=" + webname + " appkey=" + appkey);
@@ -278,11 +275,11 @@ namespace xWebData
                 return GetDBData(DBCHuipartsData);
 
             string url = "http://service.cyrerix.com/FitService/GetStockChange";
-            string changegettime = G_iniFie.Read("Cyrerix", "changetime", "2000-01-01 01:01:01");
-            string endtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss").ToString(); //2015-08-16 00:00:00
+            string changegettime = ini.Read("Cyrerix", "changetime", "2000-01-01 01:01:01");
+            string endtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); //2015-08-16 00:00:00
 
-            string stocktype = G_iniFie.Read("Cyrerix", "stocktype", "1");
-            string pagesize = G_iniFie.Read("Cyrerix", "pagesize", "300");
+            string stocktype = ini.Read("Cyrerix", "stocktype", "1");
+            string pagesize = ini.Read("Cyrerix", "pagesize", "300");
 
             int iPageindex = 1;
             string strLocalId = "";
@@ -290,34 +287,34 @@ namespace xWebData
             {
                 if (iDebug > 0)
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始取线上数据 pagesize="+pagesize);
-                string strV = "webname=" + webname + "&appkey=" + appkey + "&apppwd=" + apppwd + "&changetime=" + changegettime +"&endtime=" + endtime + "&pagesize="+pagesize+"&stockType=" + stocktype;
+                string strPost = "webname=" + webname + "&appkey=" + appkey + "&apppwd=" + apppwd + "&changetime=" + changegettime +"&endtime=" + endtime + "&pagesize="+pagesize+"&stockType=" + stocktype;
                 
-                Return_Data G_Return_Data = GetPageData(url, strV + "&pageindex=" + iPageindex.ToString());
+                Return_Data rd = GetPageData(url, strPost + "&pageindex=" + iPageindex.ToString());
 
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "changegettime=" + changegettime + " endtime=" + endtime);
-                if (G_Return_Data.plFit.Count == 0)
+                if (rd.plFit.Count == 0)
                 {
-                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true,"GetWebData.GetPageData.count=0 " +strV.Replace("&apppwd=" + apppwd, "&apppwd=***"));
+                    Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true,"GetWebData.GetPageData.count=0 " +strPost.Replace("&apppwd=" + apppwd, "&apppwd=***"));
                 }
                  
-                while ((G_Return_Data != null) && (G_Return_Data.plFit.Count > 0))
+                while ((rd != null) && (rd.plFit.Count > 0))
                 {
                     string strsql = "select * from a_ware_supplier where local_id=''";
                     MyDataTable Rs = MyDataControl.GetRecordSet(DBCHuipartsData, strsql, "");
 
-                    for (int i = 0; i < G_Return_Data.plFit.Count; i++)
+                    for (int i = 0; i < rd.plFit.Count; i++)
                     {
                         DataRow newdr = Rs.Data.NewRow();
-                        newdr["local_id"] = G_Return_Data.plFit[i].fittingscoding.ToString() + G_Return_Data.plFit[i].fittingsname.ToString();
-                        newdr["supplier_code"] = G_Return_Data.plFit[i].fittingscoding;
-                        newdr["ware_name"] = G_Return_Data.plFit[i].fittingsname;
-                        newdr["car_desc"] = G_Return_Data.plFit[i].carmodel;
-                        newdr["brand"] = G_Return_Data.plFit[i].brandclassname;
-                        newdr["quality"] = G_Return_Data.plFit[i].producingarea;
-                        newdr["quote_price"] = G_Return_Data.plFit[i].price;
-                        newdr["ware_unit"] = G_Return_Data.plFit[i].unit;
-                        newdr["ware_code"] = G_Return_Data.plFit[i].fittingscoding;
-                        newdr["virtual_stock"] = G_Return_Data.plFit[i].wareamount;
+                        newdr["local_id"] = rd.plFit[i].fittingscoding.ToString() + rd.plFit[i].fittingsname.ToString();
+                        newdr["supplier_code"] = rd.plFit[i].fittingscoding;
+                        newdr["ware_name"] = rd.plFit[i].fittingsname;
+                        newdr["car_desc"] = rd.plFit[i].carmodel;
+                        newdr["brand"] = rd.plFit[i].brandclassname;
+                        newdr["quality"] = rd.plFit[i].producingarea;
+                        newdr["quote_price"] = rd.plFit[i].price;
+                        newdr["ware_unit"] = rd.plFit[i].unit;
+                        newdr["ware_code"] = rd.plFit[i].fittingscoding;
+                        newdr["virtual_stock"] = rd.plFit[i].wareamount;
                         Rs.Data.Rows.Add(newdr);
                     }
 
@@ -372,7 +369,7 @@ namespace xWebData
                            myCommand.AddParam("car_desc", MyDataControl.GetFieldValue(Rs, i, "car_desc"));
                            myCommand.AddParam("brand", MyDataControl.GetFieldValue(Rs, i, "brand"));
                            myCommand.AddParam("quality", MyDataControl.GetFieldValue(Rs, i, "quality"));
-                           myCommand.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString());
+                           myCommand.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss"));
                            myCommand.AddParam("quote_price", MyDataControl.GetFieldValue(Rs, i, "quote_price"));
                            myCommand.AddParam("ware_unit", MyDataControl.GetFieldValue(Rs, i, "ware_unit"));
 
@@ -384,9 +381,9 @@ namespace xWebData
                     }
                     ireccount += Rs.Data.Rows.Count;
                     iPageindex++;
-                    G_Return_Data = GetPageData(url, strV + "&pageindex=" + iPageindex.ToString());
+                    rd = GetPageData(url, strPost + "&pageindex=" + iPageindex.ToString());
                 }
-                if (G_Return_Data == null)
+                if (rd == null)
                     return -12;
             }
             catch (System.Exception e)
@@ -398,8 +395,8 @@ namespace xWebData
             if (iDebug > 0)
                 Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "数据获取结束,共获取" + ireccount.ToString());
 
-            G_iniFie.Write("Cyrerix", "stocktype", "0");
-            G_iniFie.Write("Cyrerix", "changetime", endtime);
+            ini.Write("Cyrerix", "stocktype", "0");
+            ini.Write("Cyrerix", "changetime", endtime);
 
             return ireccount; 
         }
