@@ -53,8 +53,7 @@ namespace xWebData
 			string iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
 			iniFie mIni = new iniFie();
 			mIni.ls_iniFileFullPath = iniFileFullPath;
-			bool flag = this.DBC.DBDriver == DBDrivers.VFP9 || this.DBC.DBDriver == DBDrivers.dBase;
-			if (flag)
+			if (this.DBC.DBDriver == DBDrivers.VFP9 || this.DBC.DBDriver == DBDrivers.dBase)
 			{
 				this.btnDBDir.Visible = true;
 				this.lblServer.Visible = false;
@@ -62,23 +61,18 @@ namespace xWebData
 				this.lblUser.Visible = false;
 				this.txtUser.Visible = false;
 				this.txtDB.Text = mIni.Read("DATABASE", "DATABASESOURCE", "");
-				bool flag2 = this.txtDB.Text == "";
-				if (flag2)
+				if (this.txtDB.Text == "")
 				{
 					this.txtDB.Text = this.DBC.Database;
 				}
 				this.txtPassword.Text = this.DBC.Password;
-				bool flag3 = this.DBC.DBDriver == DBDrivers.VFP9;
-				if (flag3)
+				if (this.DBC.DBDriver == DBDrivers.VFP9)
 				{
 					this.lblPassword.Visible = false;
 					this.txtPassword.Visible = false;
-					iniFileFullPath = Environment.SystemDirectory + "\\vfpodbc.dll";
-					bool flag4 = !File.Exists(iniFileFullPath);
-					if (flag4)
+					if (!File.Exists(Environment.SystemDirectory + "\\vfpodbc.dll"))
 					{
-						frmDownload frm = new frmDownload(this.WebUrl, "VFPODBC");
-						frm.ShowDialog();
+						new frmDownload(this.WebUrl, "VFPODBC").ShowDialog();
 					}
 				}
 				else
@@ -88,15 +82,13 @@ namespace xWebData
 			}
 			else
 			{
-				bool flag5 = this.DBC.DBDriver == DBDrivers.Firebird_Interbase;
-				if (flag5)
+				if (this.DBC.DBDriver == DBDrivers.Firebird_Interbase)
 				{
 					this.btnDBDir.Visible = true;
 					this.txtServer.Text = this.DBC.Server;
 					this.txtDB.Text = this.DBC.Database;
 					this.txtUser.Text = "SYSDBA";
-					bool flag6 = this.DBC.Password == "";
-					if (flag6)
+					if (this.DBC.Password == "")
 					{
 						this.txtPassword.Text = "masterkey";
 					}
@@ -107,35 +99,29 @@ namespace xWebData
 				}
 				else
 				{
-					bool flag7 = this.DBC.DBDriver == DBDrivers.MYSQL ;
-					if (flag7)
+					if (this.DBC.DBDriver == DBDrivers.MYSQL)
 					{
 						this.txtServer.Text = mIni.Read("DATABASE", "Server", "");
-						bool flag8 = this.txtServer.Text == "";
-						if (flag8)
+						if (this.txtServer.Text == "")
 						{
 							this.txtServer.Text = "127.0.0.1:3306";
 						}
 						this.txtDB.Text = mIni.Read("DATABASE", "Database", "");
 						this.txtUser.Text = mIni.Read("DATABASE", "User", "");
-						bool flag9 = this.txtUser.Text == "";
-						if (flag9)
+						if (this.txtUser.Text == "")
 						{
 							this.txtUser.Text = "root";
 						}
-						string s = mIni.Read("DATABASE", "Password", "");
-						this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(s, "KEY_HERE");
+						this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(mIni.Read("DATABASE", "Password", ""), "KEY_HERE");
 					}
 					else
 					{
-						bool flag10 = this.DBC.DBDriver == DBDrivers.POSTGRE;
-						if (flag10)
+						if (this.DBC.DBDriver == DBDrivers.POSTGRE)
 						{
 							this.txtServer.Text = mIni.Read("DATABASE", "Server", "");
 							this.txtDB.Text = mIni.Read("DATABASE", "Database", "");
 							this.txtUser.Text = mIni.Read("DATABASE", "User", "");
-							string s2 = mIni.Read("DATABASE", "Password", "");
-							this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(s2, "KEY_HERE");
+							this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(mIni.Read("DATABASE", "Password", ""), "KEY_HERE");
 						}
 						else
 						{
@@ -143,10 +129,8 @@ namespace xWebData
 							this.txtServer.Text = mIni.Read("DATABASE", "Server", "");
 							this.txtDB.Text = mIni.Read("DATABASE", "Database", "");
 							this.txtUser.Text = mIni.Read("DATABASE", "User", "");
-							string s3 = mIni.Read("DATABASE", "Password", "");
-							this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(s3, "KEY_HERE");
-							bool flag11 = this.txtDB.Text == "";
-							if (flag11)
+							this.txtPassword.Text = EncryptAndDecrypt.DecryptDES(mIni.Read("DATABASE", "Password", ""), "KEY_HERE");
+							if (this.txtDB.Text == "")
 							{
 								DBConnect myConn = new DBConnect(DBDrivers.SQL);
 								try
@@ -169,23 +153,21 @@ namespace xWebData
 								}
 								MyDataTable MDT = MyDataControl.GetRecordSet(myConn, "select name,'' as moddate,filename,'0' as filesize from SysDataBases where dbid>4 and name not like 'ReportServer%'", "");
 								myConn.Close();
-								string text = "";
-								long length = 0L;
+								string strDB = "";
+								long dbLength = 0L;
 								for (int i = 0; i < MDT.Data.Rows.Count; i++)
 								{
-									bool flag13 = File.Exists(MyDataControl.GetFieldValue(MDT, i, "filename"));
-									if (flag13)
+									if (File.Exists(MyDataControl.GetFieldValue(MDT, i, "filename")))
 									{
 										FileInfo fileInfo = new FileInfo(MyDataControl.GetFieldValue(MDT, i, "filename"));
-										bool flag14 = Math.Abs((fileInfo.LastWriteTime - DateTime.Now).Days) < 30 && length < fileInfo.Length;
-										if (flag14)
+										if (Math.Abs((fileInfo.LastWriteTime - DateTime.Now).Days) < 30 && dbLength < fileInfo.Length)
 										{
-											text = MyDataControl.GetFieldValue(MDT, i, "name");
-											length = fileInfo.Length;
+											strDB = MyDataControl.GetFieldValue(MDT, i, "name");
+											dbLength = fileInfo.Length;
 										}
 									}
 								}
-								this.txtDB.Text = text;
+								this.txtDB.Text = strDB;
 							}
 						}
 					}
@@ -201,8 +183,7 @@ namespace xWebData
 			string iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
 			iniFie mIni = new iniFie();
 			mIni.ls_iniFileFullPath = iniFileFullPath;
-			bool flag = mIni.Read("DATABASE", "DATABASESOURCE", "") == "";
-			if (flag)
+			if (mIni.Read("DATABASE", "DATABASESOURCE", "") == "")
 			{
 				this.DBC.Database = this.txtDB.Text;
 				mIni.Write("DATABASE", "Database", this.txtDB.Text);
@@ -211,8 +192,7 @@ namespace xWebData
 			{
 				mIni.Write("DATABASE", "DATABASESOURCE", this.txtDB.Text);
 			}
-			bool flag2 = this.DBC.DBDriver == DBDrivers.SQL && this.DBC.Database.IndexOf(",") > 0;
-			if (flag2)
+			if (this.DBC.DBDriver == DBDrivers.SQL && this.DBC.Database.IndexOf(",") > 0)
 			{
 				string[] databases = this.DBC.Database.Split(new char[]
 				{
@@ -241,30 +221,25 @@ namespace xWebData
 
 		private void btnDBDir_Click(object sender, EventArgs e)
 		{
-			bool flag = this.DBC.DBDriver == DBDrivers.VFP9;
-			if (flag)
+			if (this.DBC.DBDriver == DBDrivers.VFP9)
 			{
-				bool flag2 = this.folderBrowserDialog1.ShowDialog() == DialogResult.OK;
-				if (flag2)
+				if (this.folderBrowserDialog1.ShowDialog() == DialogResult.OK)
 				{
 					this.txtDB.Text = this.folderBrowserDialog1.SelectedPath;
 				}
 			}
 			else
 			{
-				bool flag3 = this.DBC.DBDriver == DBDrivers.dBase || this.DBC.DBDriver == DBDrivers.Firebird_Interbase;
-				if (flag3)
+				if (this.DBC.DBDriver == DBDrivers.dBase || this.DBC.DBDriver == DBDrivers.Firebird_Interbase)
 				{
-					bool flag4 = this.openFileDialog1.ShowDialog() == DialogResult.OK;
-					if (flag4)
+					if (this.openFileDialog1.ShowDialog() == DialogResult.OK)
 					{
 						this.txtDB.Text = this.openFileDialog1.FileName;
 					}
 				}
 				else
 				{
-					bool flag5 = this.DBC.DBDriver == DBDrivers.SQL;
-					if (flag5)
+					if (this.DBC.DBDriver == DBDrivers.SQL)
 					{
 						DBConnect myConn = new DBConnect(DBDrivers.SQL);
 						myConn.Server = this.txtServer.Text;
@@ -278,8 +253,7 @@ namespace xWebData
 							return;
 						}
 						FormGetSQLDB SQLDB = new FormGetSQLDB(myConn);
-						bool flag6 = SQLDB.ShowDialog() == DialogResult.OK;
-						if (flag6)
+						if (SQLDB.ShowDialog() == DialogResult.OK)
 						{
 							this.txtDB.Text = SQLDB.strDB;
 						}
@@ -292,30 +266,23 @@ namespace xWebData
 
 		private void btnDriver_Click(object sender, EventArgs e)
 		{
-			bool flag = this.DBC.DBDriver == DBDrivers.VFP9;
-			if (flag)
+			if (this.DBC.DBDriver == DBDrivers.VFP9)
 			{
-				frmDownload frm = new frmDownload(this.WebUrl, "VFPODBC");
-				frm.ShowDialog();
+				new frmDownload(this.WebUrl, "VFPODBC").ShowDialog();
 			}
 			else
 			{
-				bool flag2 = this.DBC.DBDriver == DBDrivers.Firebird_Interbase;
-				if (flag2)
+				if (this.DBC.DBDriver == DBDrivers.Firebird_Interbase)
 				{
-					bool flag3 = this.txtServer.Text == "INT";
-					if (flag3)
+					if (this.txtServer.Text == "INT")
 					{
-						frmDownload frm2 = new frmDownload(this.WebUrl, "INTRBASEODBC");
-						frm2.ShowDialog();
+						new frmDownload(this.WebUrl, "INTRBASEODBC").ShowDialog();
 					}
 					else
 					{
-						bool flag4 = this.txtServer.Text != "";
-						if (flag4)
+						if (this.txtServer.Text != "")
 						{
-							frmDownload frm3 = new frmDownload(this.WebUrl, "FIREBIRDODBC");
-							frm3.ShowDialog();
+							new frmDownload(this.WebUrl, "FIREBIRDODBC").ShowDialog();
 						}
 						else
 						{
@@ -325,13 +292,10 @@ namespace xWebData
 				}
 				else
 				{
-					bool flag5 = this.DBC.DBDriver == DBDrivers.MYSQL;
-					if (flag5)
+					if (this.DBC.DBDriver == DBDrivers.MYSQL)
 					{
-						frmDownload frm4 = new frmDownload(this.WebUrl, "MYSQLVC");
-						frm4.ShowDialog();
-						frmDownload frm5 = new frmDownload(this.WebUrl, "MYSQLODBC");
-						frm5.ShowDialog();
+						new frmDownload(this.WebUrl, "MYSQLVC").ShowDialog();
+						new frmDownload(this.WebUrl, "MYSQLODBC").ShowDialog();
 					}
 				}
 			}

@@ -31,12 +31,12 @@ namespace xWebData
     private void FormFindPrice_Load(object sender, EventArgs e)
     {
       this.MDTSPYDMXD = MyDataControl.GetRecordSet(WebData.SoftDBC, this.SQL, "");
-      this.dataGridView1.DataSource = (object) this.MDTSPYDMXD.Data;
+      this.dataGridView1.DataSource = this.MDTSPYDMXD.Data;
     }
 
     private void FormFindPrice_KeyDown(object sender, KeyEventArgs e)
     {
-      if (e.KeyValue != 27)
+      if (e.KeyCode != Keys.Escape)
         return;
       this.Close();
     }

@@ -28,14 +28,14 @@ namespace xWebData
             ini.ls_iniFileFullPath = Application.StartupPath + "\\MidaRen.ini";
             if (DB.p_sTemp2 != null && DB.p_sTemp2.ToLower().EndsWith(".dll"))
             {
-                object obj = null;
-                MethodInfo info = Comm.GetDllMethod(DB.p_sTemp2, "GetWebConnectOption", ref obj);
+                object dllObject = null;
+                MethodInfo info = Comm.GetDllMethod(DB.p_sTemp2, "GetWebConnectOption", ref dllObject);
                 if (info == null)
                 {
                     MessageBox.Show("调用接口失败！GetWebConnectOption", "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return -1;
                 }
-                info.Invoke(obj, new object[] { DB, null });
+                info.Invoke(dllObject, new object[] { DB, null });
                 ini.Write("WEBDATA", "UPLOADWARE", "3");
                 return 1;
             }
@@ -45,9 +45,9 @@ namespace xWebData
             {
                 return -1;
             }
-            XmlDocument XmlDataDocument = new XmlDocument();
-            XmlDataDocument.Load(XmlFile);
-            XmlNode XmlDataNode = XmlDataDocument.SelectSingleNode("DATA");
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.Load(XmlFile);
+            XmlNode XmlDataNode = xmlDoc.SelectSingleNode("DATA");
             //数据包里写明数据库类型，取值同ini的[DATABASE] Driver
             XmlNode DriverNode = XmlDataNode.SelectSingleNode("DRIVER");
             string Driver = DriverNode == null ? "" : DriverNode.InnerText.Trim();
