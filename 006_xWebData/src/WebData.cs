@@ -69,7 +69,7 @@ namespace xWebData
                 // This run's timestamp uses a two-digit year, e.g. 24-03-05 14:07:09.
                 // ThreadWriteToWelleVoData zeroes every item whose modtime differs from this
                 // exact string, so the same value must reach every write in the run.
-                string strNowTime = System.DateTime.Now.ToString("yy-MM-dd").ToString() + " " + System.DateTime.Now.ToString("HH:mm:ss").ToString();
+                string strNowTime = System.DateTime.Now.ToString("yy-MM-dd") + " " + System.DateTime.Now.ToString("HH:mm:ss");
                 iStep = 4;
                 szSql = "select * from wellevo_sql where fieldname like 'WARE_SELECT%' order by fieldname ";
                 TheDoData.WriteDebug(iDebug, "szSql=" + szSql);
@@ -89,16 +89,16 @@ namespace xWebData
                     int iPos = szSql.IndexOf("wellevo_ware_supplier");
                     if (iPos > 0)
                     {
-                        string szSql1 = szSql.Substring(0, szSql.IndexOf("wellevo_ware_supplier"));
-                        string szSql2 = szSql.Remove(0, szSql.IndexOf("wellevo_ware_supplier"));
+                        string szSqlHead = szSql.Substring(0, szSql.IndexOf("wellevo_ware_supplier"));
+                        string szSqlTail = szSql.Remove(0, szSql.IndexOf("wellevo_ware_supplier"));
                         for (int i = 0; i < SoftMDTWare.Data.Rows.Count; i++)
                         {
                             // Each MATCH_ value is "old,new". A value without a comma makes
                             // szTmp[1] throw, which aborts the whole run with step 5.
                             string[] szTmp = MyDataControl.GetFieldValue(SoftMDTWare, i, "fieldvalue").Split(',');
-                            szSql1 = szSql1.Replace(szTmp[0], szTmp[1]);
+                            szSqlHead = szSqlHead.Replace(szTmp[0], szTmp[1]);
                         }
-                        szSql = szSql1 + szSql2;
+                        szSql = szSqlHead + szSqlTail;
                     }
                     else
                     {
@@ -186,7 +186,7 @@ namespace xWebData
                     iDebug, softtype, ModTime, DBName);
             }
 
-            string strNowTime = System.DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + System.DateTime.Now.ToString("HH:mm:ss").ToString();
+            string strNowTime = System.DateTime.Now.ToString("yyyy-MM-dd") + " " + System.DateTime.Now.ToString("HH:mm:ss");
             string szSql = "";
             TheDoData.WriteDebug(iDebug, "GetWebDataService Begin ");
             MyDataTable SoftMDTWare;
@@ -304,14 +304,14 @@ namespace xWebData
                     int iPos = szSql.IndexOf("wellevo_ware_supplier");
                     if (iPos > 0)
                     {
-                        string szSql1 = szSql.Substring(0, szSql.IndexOf("wellevo_ware_supplier"));
-                        string szSql2 = szSql.Remove(0, szSql.IndexOf("wellevo_ware_supplier"));
+                        string szSqlHead = szSql.Substring(0, szSql.IndexOf("wellevo_ware_supplier"));
+                        string szSqlTail = szSql.Remove(0, szSql.IndexOf("wellevo_ware_supplier"));
                         for (int i = 0; i < SoftMDTWare.Data.Rows.Count; i++)
                         {
                             string[] szTmp = MyDataControl.GetFieldValue(SoftMDTWare, i, "fieldvalue").Split(',');
-                            szSql1 = szSql1.Replace(szTmp[0], szTmp[1]);
+                            szSqlHead = szSqlHead.Replace(szTmp[0], szTmp[1]);
                         }
-                        szSql = szSql1 + szSql2;
+                        szSql = szSqlHead + szSqlTail;
                     }
                     else
                     {
@@ -507,7 +507,7 @@ namespace xWebData
                 }
 
                 // A new row or a changed existing row always has edited = 1 at this point, so this
-                // return is only reached for an edited value set by the loop above.
+                // return is not taken.
                 if (htDR["edited"].ToString() != "1")
                     return 0;
 
@@ -609,7 +609,7 @@ namespace xWebData
 
                 MyDataAdapter SQLMDA = new MyDataAdapter(SoftDBC, strSql);
 
-                string strLog = id.ToString();
+                string strLog = id;
                 for (int i = 0; i < WARE_NO_ID_FIND_Field.Length; i++)
                 {
                     strLog += "[" + DR[WARE_NO_ID_FIND_Field[i]].ToString() + "],";
@@ -795,9 +795,8 @@ namespace xWebData
                         if (WARE_NO_ID == "Y")
                             dr_insert["id"] = SOFTWARE_MAXID;
 
-                        // The flag name reads as "no save", but true means save. A NUL in any
-                        // source column sets it to false and stops the column loop.
-                        bool bNoSaveReocrd = true;//有0出现不能保存
+                        // A NUL in any source column sets it to false and stops the column loop.
+                        bool bSaveRecord = true;//有0出现不能保存
                         logString = SOFTWARE_MAXID.ToString();
                         for (int k = 0; k < MDT_insert.Data.Columns.Count; k++)
                         {
@@ -811,7 +810,7 @@ namespace xWebData
                                 logString = logString + "|" + (SoftMDTWare.Data.Rows[i][MDT_insert.Data.Columns[k].ColumnName] == null ? "" : SoftMDTWare.Data.Rows[i][MDT_insert.Data.Columns[k].ColumnName].ToString());
                                 if (SoftMDTWare.Data.Rows[i][MDT_insert.Data.Columns[k].ColumnName].ToString().IndexOf('\0') >= 0)
                                 {
-                                    bNoSaveReocrd = false;
+                                    bSaveRecord = false;
                                     break;
                                 }
 
@@ -837,7 +836,7 @@ namespace xWebData
                         }
                         strLog = "  Step6 ";
 
-                        if (bNoSaveReocrd)
+                        if (bSaveRecord)
                         {
                             strLog = "  Step7 ";
 
