@@ -133,7 +133,6 @@ namespace xWebData
                     }
                     else
                     {
-                        Message_Data urlData = new Message_Data();
                         return JSONHelper.Deserialize<Message_Data>(ReturnString);
                     }
                 }
@@ -179,14 +178,13 @@ namespace xWebData
             bool UploadPrice = ini.Read("QuadeRio", "UploadPrice", "") == "Y";
 
             int lines = 0;
-            string Url = szServerName;
             string sql = "";
             string ls_local_id = "";
             string ErrorInfo = "";
             int Page = 0;
             try
             {
-                Message_Data urlData = GetUrlData(DB, Url, szCompanyName, Page);
+                Message_Data urlData = GetUrlData(DB, szServerName, szCompanyName, Page);
                 if (urlData != null)
                 {
                     Comm.SetProcessBarMax(PBar, Comm.StrToInt(urlData.Message.TotalCount.ToString()));
@@ -214,10 +212,9 @@ namespace xWebData
                     }
 
                     MyDataControl.MyUpdateCommand MyCommand = new MyDataControl.MyUpdateCommand(DB.DBC);
-                    string ls_extern_id = "";
                     int edited = 0;
-                    string szNow = DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " +
-                                   DateTime.Now.ToString("HH:mm:ss").ToString();
+                    string szNow = DateTime.Now.ToString("yyyy-MM-dd") + " " +
+                                   DateTime.Now.ToString("HH:mm:ss");
                     for (int n = 0; n < urlDataTable.Data.Rows.Count; n++)
                     {
                         Comm.SetProcessBarValue(PBar, lines);
@@ -263,8 +260,8 @@ namespace xWebData
                         MyCommand.AddParam("car_desc", MyDataControl.GetFieldValue(urlDataTable, n, "car_desc"));
                         MyCommand.AddParam("brand", MyDataControl.GetFieldValue(urlDataTable, n, "brand"));
                         MyCommand.AddParam("quality", MyDataControl.GetFieldValue(urlDataTable, n, "quality"));
-                        MyCommand.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " +
-                                                      DateTime.Now.ToString("HH:mm:ss").ToString());
+                        MyCommand.AddParam("modtime", DateTime.Now.ToString("yyyy-MM-dd") + " " +
+                                                      DateTime.Now.ToString("HH:mm:ss"));
                         MyCommand.AddParam("quote_price",
                             Comm.StrToDouble(MyDataControl.GetFieldValue(urlDataTable, n, "quote_price")));
                         MyCommand.AddParam("ware_unit", MyDataControl.GetFieldValue(urlDataTable, n, "ware_unit"));
@@ -277,7 +274,7 @@ namespace xWebData
                     }
 
                     Page++;
-                    urlData = GetUrlData(DB, Url, szCompanyName, Page);
+                    urlData = GetUrlData(DB, szServerName, szCompanyName, Page);
                 }
 
                 Comm.SetProcessBarVisible(PBar, false);
