@@ -102,20 +102,20 @@ namespace xWebData
             szSendMsg = szSendMsg + szMsg + "\"Page\":" + Page.ToString() +",";
             szMsg = "\"QueryType\": 3,\"VehicleMode\": \"\",\"WithCompanyDetail\": true}}";
             szSendMsg = szSendMsg +  szMsg;
-            string szRqMsg = "";
+            string szErrMsg = "";
             string szRetMsg = "";
              try
             {
-                byte[] mString = System.Text.Encoding.GetEncoding("utf-8").GetBytes(szSendMsg);
+                byte[] byteArray = System.Text.Encoding.GetEncoding("utf-8").GetBytes(szSendMsg);
                 HttpWebRequest myHttpWebRequest = (HttpWebRequest)WebRequest.Create(url);
                 myHttpWebRequest.ContentType = "text/xml;charset=utf-8";
-                myHttpWebRequest.ContentLength = mString.Length;
+                myHttpWebRequest.ContentLength = byteArray.Length;
                 myHttpWebRequest.Method = "POST";
-                myHttpWebRequest.ContentLength = mString.Length;
+                myHttpWebRequest.ContentLength = byteArray.Length;
                 myHttpWebRequest.Timeout = 60000;//获取超时时间为60秒
                 using (Stream requestStream = myHttpWebRequest.GetRequestStream())
                 {
-                    requestStream.Write(mString, 0, mString.Length);
+                    requestStream.Write(byteArray, 0, byteArray.Length);
                     requestStream.Close();
                 }
                 // execute the request and get response
@@ -140,7 +140,6 @@ namespace xWebData
                     {
                         return null;
                     }
-                    Message_Data dat = new Message_Data();
                     return JSONHelper.Deserialize<Message_Data>(szRetMsg);
                 }
                 return null;
@@ -149,8 +148,8 @@ namespace xWebData
             {
                 // The log entry holds the request body and whatever reply text was read, so the
                 // failing page can be replayed.
-                szRqMsg = szSendMsg + "\r\n" + szRetMsg + "\r\n" + ex.Message + ex.StackTrace;
-                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "GetWebData：" + szRqMsg);
+                szErrMsg = szSendMsg + "\r\n" + szRetMsg + "\r\n" + ex.Message + ex.StackTrace;
+                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "GetWebData：" + szErrMsg);
                 return null;
             }
         }
@@ -178,10 +177,10 @@ namespace xWebData
             bool bUploadPrice = iFile.Read("QuadeRio", "UploadPrice", "") == "Y";
             int ret = 0;//表示同步的数据条数
        
-            string strSQL = szUrl;
+            string strSQL = "";
             string szExceptMsg = "";
             int Page = 0;
-            int i, n;
+            int i, iZeroed;
             
             Message_Data datMsg;
             MyDataControl.MyUpdateCommand cmd;
@@ -200,7 +199,7 @@ namespace xWebData
                 EditTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 cmd = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
                 
-                datMsg = GetUrlData(strSQL, szCompanyName, Page);
+                datMsg = GetUrlData(szUrl, szCompanyName, Page);
             // Paging stops when a fetch fails, when the reply lacks TotalCount, when TotalCount
             // is zero or unparsable, or when a page lists no items. A failed page ends the run
             // with -12 before the sweep, so no item on a page that was never read is zeroed.
@@ -229,20 +228,20 @@ namespace xWebData
                     dr["virtual_stock"] = datMsg.Message.AutopartsListGroup[i].AutopartsItem.Quantity;
                     mdt.Data.Rows.Add(dr);
                 }
-                string structcode;
-                string sqlcode;
+                string szLocalId;
+                string szLocalIdSql;
                 int edited;
 
-                structcode = "";
+                szLocalId = "";
                 edited = 0;
                 for (i = 0; i < mdt.Data.Rows.Count; i++)
                 {
                     edited = 0;
-                    structcode = MyDataControl.GetFieldValue(mdt, i, "local_id").Trim();
+                    szLocalId = MyDataControl.GetFieldValue(mdt, i, "local_id").Trim();
                     // Single quotes are doubled because local_id is spliced into the SQL text
                     // instead of being passed as a parameter.
-                    sqlcode = structcode.Replace("'", "''");
-                    strSQL = "select * from a_ware_supplier where local_id='" + sqlcode + "'";
+                    szLocalIdSql = szLocalId.Replace("'", "''");
+                    strSQL = "select * from a_ware_supplier where local_id='" + szLocalIdSql + "'";
                     MyDataTable mdt1 = MyDataControl.GetRecordSet(DBCHuipartsData, strSQL, "");
                     if (mdt1.Data.Rows.Count > 0)
                     {
@@ -259,7 +258,7 @@ namespace xWebData
                                           (Comm.StrToDouble(MyDataControl.GetFieldValue(mdt, i, "quote_price")) != Comm.StrToDouble(MyDataControl.GetFieldValue(mdt1, 0, "quote_price"))))
                         {
                             edited = 1;
-                            strSQL = "update a_ware_supplier set supplier_code=:supplier_code,ware_name=:ware_name,car_desc=:car_desc,brand=:brand,quality=:quality,modtime=:modtime,quote_price=:quote_price,ware_unit=:ware_unit,ware_code=:ware_code,virtual_stock=:virtual_stock,edited=:edited where local_id='" + sqlcode + "'";
+                            strSQL = "update a_ware_supplier set supplier_code=:supplier_code,ware_name=:ware_name,car_desc=:car_desc,brand=:brand,quality=:quality,modtime=:modtime,quote_price=:quote_price,ware_unit=:ware_unit,ware_code=:ware_code,virtual_stock=:virtual_stock,edited=:edited where local_id='" + szLocalIdSql + "'";
                         }
                         else
                         {
@@ -267,7 +266,7 @@ namespace xWebData
                             // Unchanged rows still get their modtime moved to this run's stamp, so
                             // the final sweep does not zero them. Without this touch every
                             // unchanged item would lose its stock at the end of the run.
-                            cmd.SetCommandText("update a_ware_supplier set modtime='" + EditTime + "' where local_id='" + sqlcode + "'");
+                            cmd.SetCommandText("update a_ware_supplier set modtime='" + EditTime + "' where local_id='" + szLocalIdSql + "'");
                             cmd.Update();
                             // An unchanged row is not counted in ret. ret counts only inserts and
                             // content updates.
@@ -282,7 +281,7 @@ namespace xWebData
                         {
                             edited=1;
                         }
-                        strSQL = "insert into a_ware_supplier(local_id,supplier_code,ware_name,car_desc,brand,quality,modtime,quote_price,ware_unit,ware_code,virtual_stock,edited) values('" + sqlcode + "',:supplier_code,:ware_name,:car_desc,:brand,:quality,:modtime,:quote_price,:ware_unit,:ware_code,:virtual_stock,:edited)";
+                        strSQL = "insert into a_ware_supplier(local_id,supplier_code,ware_name,car_desc,brand,quality,modtime,quote_price,ware_unit,ware_code,virtual_stock,edited) values('" + szLocalIdSql + "',:supplier_code,:ware_name,:car_desc,:brand,:quality,:modtime,:quote_price,:ware_unit,:ware_code,:virtual_stock,:edited)";
                     }
                   
                     cmd.SetCommandText(strSQL);
@@ -313,8 +312,8 @@ namespace xWebData
             // holds if every row seen in the run, changed or unchanged, got EditTime written as
             // modtime.
             cmd.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1 where  (modtime<>'"+ EditTime+"' or modtime is null) and virtual_stock<>0");
-            n=cmd.Update();
-            Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + ret.ToString() + "条 不存在置零 "+ n.ToString()+ " 条"+EditTime);
+            iZeroed=cmd.Update();
+            Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + ret.ToString() + "条 不存在置零 "+ iZeroed.ToString()+ " 条"+EditTime);
         }
         catch (Exception ex)
         {
