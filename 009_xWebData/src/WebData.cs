@@ -49,24 +49,24 @@ namespace xWebData
         /// </summary>
         private static DataTable GetUrlData(ApiPub.DllBase DB, string url, string strCheckInfoStr, string szSql)
         {
-            string soapResult = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
-            soapResult = soapResult + "<soap:Envelope xmlns:xsi =\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" "
+            string soapRequest = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
+            soapRequest = soapRequest + "<soap:Envelope xmlns:xsi =\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" "
             + " xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\">";
-            soapResult = soapResult + "<soap:Body>";
-            soapResult = soapResult + "<GetDataCompress xmlns =\"http://www.cysanex.cn/\">";
+            soapRequest = soapRequest + "<soap:Body>";
+            soapRequest = soapRequest + "<GetDataCompress xmlns =\"http://www.cysanex.cn/\">";
             // Both values are escaped because they are placed inside XML element text.
-            soapResult = soapResult + "<checkInfoStr>" + SecurityElement.Escape(strCheckInfoStr) + "</checkInfoStr>";
-            soapResult = soapResult + "<Sql>" + SecurityElement.Escape(szSql) + "</Sql>";
+            soapRequest = soapRequest + "<checkInfoStr>" + SecurityElement.Escape(strCheckInfoStr) + "</checkInfoStr>";
+            soapRequest = soapRequest + "<Sql>" + SecurityElement.Escape(szSql) + "</Sql>";
             // The returned dataset is looked up by this same table name further down.
-            soapResult = soapResult + "<tableName>b_part</tableName>";
-            soapResult = soapResult + "</GetDataCompress>";
-            soapResult = soapResult + "</soap:Body>";
-            soapResult = soapResult + "</soap:Envelope>";
+            soapRequest = soapRequest + "<tableName>b_part</tableName>";
+            soapRequest = soapRequest + "</GetDataCompress>";
+            soapRequest = soapRequest + "</soap:Body>";
+            soapRequest = soapRequest + "</soap:Envelope>";
             string strExceptionInfo = "";
             string soap = ""; 
             try
             {
-                byte[] data = Encoding.GetEncoding("utf-8").GetBytes(soapResult);
+                byte[] data = Encoding.GetEncoding("utf-8").GetBytes(soapRequest);
 
                 HttpWebRequest req;
 
@@ -162,7 +162,7 @@ namespace xWebData
 
             string url = "http://" + ls_ServerName + ":" + ls_ServerPort + "/updatedataSrv/Service.asmx";
             // The two values are joined with no separator.
-            string param = ls_CheckInfo + ls_DBName;
+            string ls_CheckInfoStr = ls_CheckInfo + ls_DBName;
 
             string ls_Company = ini.Read("ThreeMain", "Company", "1");
 
@@ -198,11 +198,11 @@ namespace xWebData
             {
                 ls_sql = @"select top 100  b_part.*,'^^^',p_stock.* from p_stock left outer join b_part on p_stock.PARTINNO=b_part.PARTINNO ";
             }
-            string ls_result = "";
+            string ls_error = "";
             try
             {
                 System.Data.DataTable odt;
-                odt = GetUrlData(DB, url, param, ls_sql);
+                odt = GetUrlData(DB, url, ls_CheckInfoStr, ls_sql);
                 if (odt == null)
                 {
                     return 0;
@@ -272,7 +272,7 @@ namespace xWebData
                 int di_edited = 0;
                 // One stamp in the form "yyyy-MM-dd HH:mm:ss" is used for the whole run. The sweep
                 // after the loop relies on every upserted row carrying exactly this string.
-                string ldt_modtime = System.DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + System.DateTime.Now.ToString("HH:mm:ss").ToString();
+                string ldt_modtime = System.DateTime.Now.ToString("yyyy-MM-dd") + " " + System.DateTime.Now.ToString("HH:mm:ss");
                 for (int i = 0; i < odt_item.Data.Rows.Count; i++)
                 {
                     ApiPub.Comm.SetProcessBarValue(PBar, i);
@@ -341,7 +341,7 @@ namespace xWebData
                     // Every occurrence of "OPrp1" is swapped for the configured expression.
                     ls_sql = ls_sql.Replace("OPrp1", ls_quote_price);
                 }
-                odt = GetUrlData(DB, url, param, ls_sql);
+                odt = GetUrlData(DB, url, ls_CheckInfoStr, ls_sql);
                 if (odt == null)
                 {
                     // The stock changes are already written, so the count is still returned when
@@ -367,11 +367,11 @@ namespace xWebData
             }
             catch (Exception ex)
             {
-                ls_result = ex.Message + ex.StackTrace;
-                ApiPub.Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GetWebData：" + ls_result);
+                ls_error = ex.Message + ex.StackTrace;
+                ApiPub.Comm.WriteFile(Application.StartupPath + "\\exception.log", true, "GetWebData：" + ls_error);
                 if (DB.bThread == false)
                 {
-                    MessageBox.Show(ls_result, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(ls_error, "信息", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     FormConnect f = new FormConnect();
                     f.ShowDialog();
                     f.Dispose();
