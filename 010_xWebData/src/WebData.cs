@@ -27,24 +27,24 @@ namespace xWebData
             string reTemp = "";
             try
             {
-                byte[] b = new UTF8Encoding().GetBytes(strXml);
+                byte[] data = new UTF8Encoding().GetBytes(strXml);
                 //创建Web访问对象
-                HttpWebRequest x = (HttpWebRequest)WebRequest.Create(url);
-                x.Headers.Add("SOAPAction", "http://www.vendorsoft.example/GetDataCompress");
-                x.ContentType = "text/xml;charset=utf-8";
-                x.ContentLength = b.Length;
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+                req.Headers.Add("SOAPAction", "http://www.vendorsoft.example/GetDataCompress");
+                req.ContentType = "text/xml;charset=utf-8";
+                req.ContentLength = data.Length;
 
-                x.Method = "POST";
-                x.ContentLength = b.Length;
-                x.Timeout = 60000;
-                using (Stream newStream = x.GetRequestStream())
+                req.Method = "POST";
+                req.ContentLength = data.Length;
+                req.Timeout = 60000;
+                using (Stream newStream = req.GetRequestStream())
                 {
                     //写入Byte类型的流
-                    newStream.Write(b, 0, b.Length);
+                    newStream.Write(data, 0, data.Length);
                     newStream.Close();
                 }
                 //接收返回的页面
-                HttpWebResponse myHttpWebResponse = (HttpWebResponse)x.GetResponse();
+                HttpWebResponse myHttpWebResponse = (HttpWebResponse)req.GetResponse();
                 Stream resStream = myHttpWebResponse.GetResponseStream();
                 if (resStream != null)
                 {
@@ -53,7 +53,7 @@ namespace xWebData
                     reTemp = readerPost.ReadToEnd();
                     readerPost.Close();
                     resStream.Close();
-                    x.Abort();
+                    req.Abort();
                     myHttpWebResponse.Close();
 
                     XmlDocument xDoc = new XmlDocument();
@@ -166,7 +166,7 @@ namespace xWebData
                 MyDataControl.MyUpdateCommand upd = new MyDataControl.MyUpdateCommand(DBCHuipartsData);
                 string key = "";
                 int edited = 0;
-                string modtime = DateTime.Now.ToString("yyyy-MM-dd").ToString() + " " + DateTime.Now.ToString("HH:mm:ss").ToString();
+                string modtime = DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss");
 
                 for (int i = 0; i < supp.Data.Rows.Count; i++)
                 {
@@ -237,8 +237,8 @@ namespace xWebData
                 upd.SetCommandText("update a_ware_supplier set virtual_stock=0,edited=1 where (modtime<>'" + modtime + "' or modtime is null) and virtual_stock<>0");
                     
                     
-                int reCount = upd.Update();
-                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + count.ToString() + "条 不存在置零 " + reCount.ToString() + " 条"+modtime);
+                int iZeroed = upd.Update();
+                Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "共变动 " + count.ToString() + "条 不存在置零 " + iZeroed.ToString() + " 条"+modtime);
                 if (debug > 0)
                 {
                     Comm.WriteFile(Comm.GetThisPath() + "\\ExceptionService.log", true, "开始取价格数据");
