@@ -78,22 +78,7 @@ namespace DalneTro
             }
             if (OdbcDA != null)
             {
-                // The SQL text is edited in place: "@name" followed by a comma, a close
-                // parenthesis, a space, a line break, a tab, a semicolon or the end of text becomes
-                // "?". A name that is the prefix of another name would also rewrite that longer name.
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ",", "?,");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ")", "?)");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + " ", "? ");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\r", "?\r");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\n", "?\n");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + "\t", "?\t");
-                OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Replace(ParameterName + ";", "?;");
-                // Handles a parameter that ends the statement, since none of the replacements
-                // above caught it.
-                if (OdbcDA.SelectCommand.CommandText.Substring(OdbcDA.SelectCommand.CommandText.Length - ParameterName.Length) == ParameterName)
-                {
-                    OdbcDA.SelectCommand.CommandText = OdbcDA.SelectCommand.CommandText.Remove(OdbcDA.SelectCommand.CommandText.Length - ParameterName.Length) + "?";
-                }
+                OdbcDA.SelectCommand.CommandText = MyDataControl.ToOdbcPlaceholder(OdbcDA.SelectCommand.CommandText, ParameterName);
                 // null becomes DBNull, because the provider treats a null value as a parameter
                 // with no value set.
                 if (value == null)

@@ -107,18 +107,7 @@ namespace DalneTro
                     // A name given without its marker stands for ":name" in the text.
                     if (ParameterName[0] != '@' && ParameterName[0] != ':')
                         ParameterName = ":" + ParameterName;
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ",", "?,");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ")", "?)");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + " ", "? ");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\r", "?\r");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\n", "?\n");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + "\t", "?\t");
-                    OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Replace(ParameterName + ";", "?;");
-                    // A parameter name longer than the command text makes Substring throw.
-                    if (OdbcDbCmd.CommandText.Substring(OdbcDbCmd.CommandText.Length - ParameterName.Length) == ParameterName)
-                    {
-                        OdbcDbCmd.CommandText = OdbcDbCmd.CommandText.Remove(OdbcDbCmd.CommandText.Length - ParameterName.Length) + "?";
-                    }
+                    OdbcDbCmd.CommandText = ToOdbcPlaceholder(OdbcDbCmd.CommandText, ParameterName);
                     if (value == null)
                         OdbcDbCmd.Parameters.AddWithValue("?", System.DBNull.Value);
                     else
@@ -222,6 +211,20 @@ namespace DalneTro
         public MyDataControl(DBConnect DBConn)
         {
             DBC = DBConn;
+        }
+        /// <summary>
+        /// The SQL text is edited for ODBC: the name followed by a comma, a close parenthesis, a
+        /// space, a line break, a tab, a semicolon or the end of text becomes "?". A name that is
+        /// the prefix of another name would also rewrite that longer name, and a name longer than
+        /// the text makes Substring throw.
+        /// </summary>
+        public static string ToOdbcPlaceholder(string CommandText, string ParameterName)
+        {
+            foreach (string end in new[] { ",", ")", " ", "\r", "\n", "\t", ";" })
+                CommandText = CommandText.Replace(ParameterName + end, "?" + end);
+            if (CommandText.Substring(CommandText.Length - ParameterName.Length) == ParameterName)
+                CommandText = CommandText.Remove(CommandText.Length - ParameterName.Length) + "?";
+            return CommandText;
         }
         public static MyDataTable GetRecordSet(DBConnect DBC, string szSql)
         {
