@@ -97,6 +97,13 @@ namespace Tests
         }
 
         [Fact]
+        public void CsvFilesUploadedFromTheMainWindowOneAfterTheOtherBothReachThePlatform()
+        {
+            ClientProcess.Run("ExcelUploadTwice");
+            Assert.Equal(new[] { "A100A100博世\t5\t88", "B200B200曼牌\t3\t12" }, platform.Uploaded().Select(l => l.Substring(l.IndexOf('\t') + 1)));
+        }
+
+        [Fact]
         public void TheUpdateCheckComparesVersionsAsNumbers()
         {
             ClientProcess.Run("UpdateCheck", platform.Data);
@@ -154,16 +161,19 @@ namespace Tests
         [STAThread]
         public static int Main(string[] args)
         {
+            int exitCode = 0;
             try
             {
                 typeof(ClientProcess).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args.Skip(1).ToArray());
-                return 0;
             }
             catch (TargetInvocationException e)
             {
                 Console.WriteLine(e.InnerException);
-                return 1;
+                exitCode = 1;
             }
+            // A message check may still wait for the main window, which pumps no more: end it with the scenario.
+            Environment.Exit(exitCode);
+            return exitCode;
         }
 
         private static void WaitFor(Func<bool> done)
@@ -249,6 +259,25 @@ namespace Tests
             System.IO.File.WriteAllText(Install.File("parts.csv"), "编码,名称,价格,价格\nA100,刹车片,80,88\n");
             string msg = "";
             Assert.Null(frmUploadExcelFirst.GetExcelData(Install.File("parts.csv"), ref msg));
+        }
+
+        /// <summary>上传 with UPLOADWARE=1 twice, a new file in the upload folder each time.</summary>
+        private static void ExcelUploadTwice()
+        {
+            string folder = Install.File("汇配数据上传");
+            System.IO.Directory.CreateDirectory(folder);
+            string file = System.IO.Path.Combine(folder, "parts.csv");
+            frmMain main = StartLoggedIn("UPLOADWARE=1\nUploadPrice=Y\n[ExcelData]\nEncoding=UTF8\nUploadModel=Append\nExcelFile=" + file + "\n"
+                + "OE码/厂家码=[编码]\n产品名称=[名称]\n品牌=[品牌]\n库存数=[库存]\n价格=[价格]\n");
+            string[] rows = { "A100,刹车片,博世,5,88", "B200,机油格,曼牌,3,12" };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                System.IO.File.WriteAllText(file, "编码,名称,品牌,库存,价格\n" + rows[i] + "\n");
+                // The client skips a file whose write time it has uploaded, and compares it to the second.
+                System.IO.File.SetLastWriteTime(file, new DateTime(2026, 1, 1 + i));
+                main.btnUpload.PerformClick();
+                WaitFor(() => main.btnUpload.Enabled);
+            }
         }
 
         private static void ExcelMapping()

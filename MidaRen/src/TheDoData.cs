@@ -358,7 +358,7 @@ namespace MidaRen
             {
                 return;
             }
-            if (PBar.InvokeRequired == true)
+            if (PBar.FindForm().InvokeRequired == true)
             {
                 //调用自己
                 SetValueCallback d = new SetValueCallback(SetProcessBarValue);
@@ -376,7 +376,7 @@ namespace MidaRen
             {
                 return;
             }
-            if (PBar.InvokeRequired == true)
+            if (PBar.FindForm().InvokeRequired == true)
             {
                 //调用自己
                 SetMaxCallback d = new SetMaxCallback(SetProcessBarMax);
@@ -394,7 +394,7 @@ namespace MidaRen
             {
                 return;
             }
-            if (PBar.InvokeRequired == true)
+            if (PBar.FindForm().InvokeRequired == true)
             {
                 //调用自己
                 SetVisibleCallback d = new SetVisibleCallback(SetProcessBarVisible);
