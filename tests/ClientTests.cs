@@ -240,10 +240,13 @@ namespace Tests
             return frmUploadExcelFirst.UploadWareFromExcel(main.DoData, frmUploadExcelFirst.GetExcelData(file, ref msg), null);
         }
 
+        /// <summary>Publishing from CSV files, with the mapping the set-up saves.</summary>
+        private const string CsvPublishing = "UPLOADWARE=1\nUploadPrice=Y\n[ExcelData]\nEncoding=UTF8\nUploadModel=Append\n"
+            + "OE码/厂家码=[编码]\n产品名称=[名称]\n品牌=[品牌]\n库存数=[库存]\n价格=[价格]\n";
+
         private static void ExcelUpload()
         {
-            frmMain main = StartLoggedIn("UPLOADWARE=1\nUploadPrice=Y\n[ExcelData]\nEncoding=UTF8\nUploadModel=Append\n"
-                + "OE码/厂家码=[编码]\n产品名称=[名称]\n品牌=[品牌]\n库存数=[库存]\n价格=[价格]\n");
+            frmMain main = StartLoggedIn(CsvPublishing);
             Assert.Equal(3, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,3,\nA300,火花塞,NGK,7,20\n"));
             Assert.Equal(1, UploadCsv(main, "A100,刹车片,博世,5,88\nA200,机油格,曼牌,9,\nA300,火花塞,NGK,7,20\n"));
 
@@ -267,8 +270,7 @@ namespace Tests
             string folder = Install.File("汇配数据上传");
             System.IO.Directory.CreateDirectory(folder);
             string file = System.IO.Path.Combine(folder, "parts.csv");
-            frmMain main = StartLoggedIn("UPLOADWARE=1\nUploadPrice=Y\n[ExcelData]\nEncoding=UTF8\nUploadModel=Append\nExcelFile=" + file + "\n"
-                + "OE码/厂家码=[编码]\n产品名称=[名称]\n品牌=[品牌]\n库存数=[库存]\n价格=[价格]\n");
+            frmMain main = StartLoggedIn(CsvPublishing + "ExcelFile=" + file + "\n");
             string[] rows = { "A100,刹车片,博世,5,88", "B200,机油格,曼牌,3,12" };
             for (int i = 0; i < rows.Length; i++)
             {
